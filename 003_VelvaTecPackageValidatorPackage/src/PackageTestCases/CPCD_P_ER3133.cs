@@ -1,0 +1,18 @@
+/*
+ * Applies the shared author HPI-O certificate check only when the product name contains
+ * "Referral", matched case-sensitively anywhere in the name.
+ */
+namespace VelvaTec.PackageValidator.Package.PackageTestCases
+{
+    internal class CPCD_P_ER3133 : CPCD_P_CertificateBase
+    {
+        public CPCD_P_ER3133(ValidationItem tcr, Validatee validatee) : base(tcr, validatee)
+        {
+        }
+
+        protected override bool CertificateProductCheck()
+        {
+            return _validatee.ProductName != null && _validatee.ProductName.Contains("Referral");
+        }
+    }
+}

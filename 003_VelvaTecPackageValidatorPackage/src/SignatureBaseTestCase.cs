@@ -1,0 +1,36 @@
+using System.Xml;
+using VelvaTec.PackageValidator.Package.PackageConformanceAreas;
+
+namespace VelvaTec.PackageValidator.Package
+{
+    public class SignatureBaseTestCase : BaseTestCase
+    {
+        protected string DsigPfx;
+        protected string ESigNs;
+        protected XmlNamespaceManager NamespaceManager;
+        protected string SplPfx;
+
+        public SignatureBaseTestCase(ValidationItem tcr, Validatee validatee) : base(tcr, validatee)
+        {
+            if (XmlSignDoc == null)
+                return;
+            NamespaceManager = ValidatorHelper.ParseSignDocNamespaces(XmlSignDoc);
+            SplPfx = ValidatorHelper.GetSplNamespacePrefix(NamespaceManager);
+            DsigPfx = ValidatorHelper.GetDSigNamespacePrefix(NamespaceManager);
+            ESigNs = ValidatorHelper.GetESigNamespacePrefix(NamespaceManager);
+        }
+
+        public XmlDocument XmlSignDoc => _validatee.XmlSignDoc;
+
+        public bool PreValidate()
+        {
+            if (XmlSignDoc == null)
+            {
+                TestCaseStatus = PackageTestCaseStatus.Fail;
+                Output = "Fail: Test could not be run. Xml Signature file is missing.";
+                return false;
+            }
+            return true;
+        }
+    }
+}
