@@ -1,0 +1,6 @@
+namespace VelvaTec.Hl7ProfileValidator.Models
+{
+    public class ProfileValidatorResult
+    {
+    }
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.IO;
+using Mono.Data.Sqlite;
+using Nehta.DatabaseHelper.DatabaseHelper;
+using TerminologyChecker;
+using Xunit;
+
+public class DbCodeCheckerTests
+{
+    private static DbCodeChecker CreateChecker()
+    {
+        var path = Path.GetTempFileName();
+        using (var connection = new SqliteConnection("Data Source=" + path))
+        {
+            connection.Open();
+            var sql = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(DbCodeCheckerTests).Assembly.Location), "schema.sql"))
+                + "INSERT INTO tbl_conceptqry (code, codeSystem, codeSystemVersion, displayName, referenceSet, caseSensitive)"
+                + " VALUES ('ABC', '1.2.3', '', 'Heart attack', 'set1', 'ci');"
+                + "INSERT INTO tbl_codeSystems VALUES ('1.2.3', 'a/m1/1'), ('1.2.3', 'a/m1/2'), ('1.2.3', 'a/m2/1');";
+            using (var command = new SqliteCommand(sql, connection)) command.ExecuteNonQuery();
+        }
+        return new DbCodeChecker(new SqlCeHelper(path));
+    }
+
+    [Fact]
+    public void CheckCodeExistsLooksUpTheStore()
+    {
+        var checker = CreateChecker();
+        Assert.Equal(CheckResult.CodeFound, checker.CheckCodeExists("abc", "1.2.3", null, "heart ATTACK", new List<string> { "set%" }).Result);
+        var mismatch = checker.CheckCodeExists("ABC", "1.2.3", null, "Stroke", null);
+        Assert.Equal(CheckResult.DisplayNameMismatch, mismatch.Result);
+        Assert.Equal("'Heart attack'", mismatch.ActualDisplayName);
+        Assert.Equal(CheckResult.CodeNotFound, checker.CheckCodeExists("ABC", "1.2.3", null, null, new List<string> { "other" }).Result);
+    }
+
+    [Fact]
+    public void GetCodeSystemVersionsKeepsTheModuleInDescendingOrder()
+    {
+        Assert.Equal("a/m1/2|a/m1/1", CreateChecker().GetCodeSystemVersions("1.2.3", "m1"));
+        Assert.Equal("", CreateChecker().GetCodeSystemVersions("1.2.3", "m9"));
+    }
+}
