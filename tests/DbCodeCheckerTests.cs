@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Mono.Data.Sqlite;
 using Nehta.DatabaseHelper.DatabaseHelper;
 using TerminologyChecker;
@@ -38,5 +39,30 @@ public class DbCodeCheckerTests
     {
         Assert.Equal("a/m1/2|a/m1/1", CreateChecker().GetCodeSystemVersions("1.2.3", "m1"));
         Assert.Equal("", CreateChecker().GetCodeSystemVersions("1.2.3", "m9"));
+    }
+}
+
+public class TerminologyValidatorTests
+{
+    [Fact]
+    public void ValidateTerminologyChecksEachCodeOfTheDocumentTypeGroup()
+    {
+        var path = Path.GetTempFileName();
+        using (var connection = new SqliteConnection("Data Source=" + path))
+        {
+            connection.Open();
+            var sql = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(DbCodeCheckerTests).Assembly.Location), "schema.sql"))
+                + "INSERT INTO tbl_conceptqry (code, codeSystem, codeSystemVersion, displayName, referenceSet)"
+                + " VALUES ('22298006', '2.16.840.1.113883.6.96', '', 'Myocardial infarction', '');";
+            using (var command = new SqliteCommand(sql, connection)) command.ExecuteNonQuery();
+        }
+        var validator = new TerminologyValidator(new DbCodeChecker(new SqlCeHelper(path)));
+        var document = new System.Xml.XmlDocument();
+        document.Load(Path.Combine(Path.GetDirectoryName(typeof(DbCodeCheckerTests).Assembly.Location), "sample.xml"));
+
+        var results = validator.ValidateTerminology(document);
+
+        Assert.Equal(new[] { "22298006:CodeFound", "12345:CodeNotFound" },
+            results.Select(r => r.CodedText.Code + ":" + r.Status).ToArray());
     }
 }
