@@ -10,17 +10,24 @@ public class DbCodeCheckerTests
 {
     private static DbCodeChecker CreateChecker()
     {
+        return new DbCodeChecker(new SqlCeHelper(CreateStore(
+            "INSERT INTO tbl_conceptqry (code, codeSystem, codeSystemVersion, displayName, referenceSet, caseSensitive)"
+            + " VALUES ('ABC', '1.2.3', '', 'Heart attack', 'set1', 'ci');"
+            + "INSERT INTO tbl_codeSystems VALUES ('1.2.3', 'a/m1/1'), ('1.2.3', 'a/m1/2'), ('1.2.3', 'a/m2/1');")));
+    }
+
+    /// <summary>Creates a SQLite store from the shipped schema and fills it with the given rows.</summary>
+    internal static string CreateStore(string inserts)
+    {
         var path = Path.GetTempFileName();
         using (var connection = new SqliteConnection("Data Source=" + path))
         {
             connection.Open();
             var sql = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(DbCodeCheckerTests).Assembly.Location), "schema.sql"))
-                + "INSERT INTO tbl_conceptqry (code, codeSystem, codeSystemVersion, displayName, referenceSet, caseSensitive)"
-                + " VALUES ('ABC', '1.2.3', '', 'Heart attack', 'set1', 'ci');"
-                + "INSERT INTO tbl_codeSystems VALUES ('1.2.3', 'a/m1/1'), ('1.2.3', 'a/m1/2'), ('1.2.3', 'a/m2/1');";
+                + inserts;
             using (var command = new SqliteCommand(sql, connection)) command.ExecuteNonQuery();
         }
-        return new DbCodeChecker(new SqlCeHelper(path));
+        return path;
     }
 
     [Fact]
@@ -47,15 +54,8 @@ public class TerminologyValidatorTests
     [Fact]
     public void ValidateTerminologyChecksEachCodeOfTheDocumentTypeGroup()
     {
-        var path = Path.GetTempFileName();
-        using (var connection = new SqliteConnection("Data Source=" + path))
-        {
-            connection.Open();
-            var sql = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(DbCodeCheckerTests).Assembly.Location), "schema.sql"))
-                + "INSERT INTO tbl_conceptqry (code, codeSystem, codeSystemVersion, displayName, referenceSet)"
-                + " VALUES ('22298006', '2.16.840.1.113883.6.96', '', 'Myocardial infarction', '');";
-            using (var command = new SqliteCommand(sql, connection)) command.ExecuteNonQuery();
-        }
+        var path = DbCodeCheckerTests.CreateStore("INSERT INTO tbl_conceptqry (code, codeSystem, codeSystemVersion, displayName, referenceSet)"
+            + " VALUES ('22298006', '2.16.840.1.113883.6.96', '', 'Myocardial infarction', '');");
         var validator = new TerminologyValidator(new DbCodeChecker(new SqlCeHelper(path)));
         var document = new System.Xml.XmlDocument();
         document.Load(Path.Combine(Path.GetDirectoryName(typeof(DbCodeCheckerTests).Assembly.Location), "sample.xml"));
