@@ -44,8 +44,9 @@ public class DbCodeCheckerTests
     [Fact]
     public void GetCodeSystemVersionsKeepsTheModuleInDescendingOrder()
     {
-        Assert.Equal("a/m1/2|a/m1/1", CreateChecker().GetCodeSystemVersions("1.2.3", "m1"));
-        Assert.Equal("", CreateChecker().GetCodeSystemVersions("1.2.3", "m9"));
+        var checker = CreateChecker();
+        Assert.Equal("a/m1/2|a/m1/1", checker.GetCodeSystemVersions("1.2.3", "m1"));
+        Assert.Equal("", checker.GetCodeSystemVersions("1.2.3", "m9"));
     }
 }
 
