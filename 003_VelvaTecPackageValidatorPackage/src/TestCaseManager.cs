@@ -80,6 +80,8 @@ namespace VelvaTec.PackageValidator.Package
             _testCases.Add(new CDAR_AS_053_06(GetValidationItem("CDAR_AS_053_06"), _validatee));
             _testCases.Add(new CDAR_AS_053_07(GetValidationItem("CDAR_AS_053_07"), _validatee));
             _testCases.Add(new CDAR_AS_053_10(GetValidationItem("CDAR_AS_053_10"), _validatee));
+            _testCases.Add(new CPCD_P_CP441_2(GetValidationItem("CPCD_P_CP441_2"), _validatee));
+            _testCases.Add(new CPCD_P_CP441_3(GetValidationItem("CPCD_P_CP441_3"), _validatee));
             _testCases.Add(new CPCD_023741(GetValidationItem("CPCD_023741"), _validatee));
             _testCases.Add(new CPCD_024629(GetValidationItem("CPCD_024629"), _validatee));
             _testCases.Add(new CPCD_024630(GetValidationItem("CPCD_024630"), _validatee));
@@ -148,6 +150,7 @@ namespace VelvaTec.PackageValidator.Package
         /// </summary>
         private void CreateConformanceArea_XDM_ZIPTests()
         {
+            _testCases.Add(new XDM_ZIP_105(GetValidationItem("XDM_ZIP_105"), _validatee));
             _testCases.Add(new XDM_ZIP_106(GetValidationItem("XDM_ZIP_106"), _validatee));
             _testCases.Add(new XDM_ZIP_108(GetValidationItem("XDM_ZIP_108"), _validatee));
             _testCases.Add(new XDM_ZIP_109(GetValidationItem("XDM_ZIP_109"), _validatee));
@@ -157,7 +160,7 @@ namespace VelvaTec.PackageValidator.Package
             _testCases.Add(new DEXS_T_121(GetValidationItem("DEXS_T_121"), _validatee));
             _testCases.Add(new DEXS_T_125(GetValidationItem("DEXS_T_125"), _validatee));
             _testCases.Add(new P2P_T13(GetValidationItem("P2P_T13"), _validatee));
-            _testCases.Add(new P2P_T13(GetValidationItem("P2P_T12"), _validatee));
+            _testCases.Add(new P2P_T12(GetValidationItem("P2P_T12"), _validatee));
         }
 
         /// <summary>
@@ -166,7 +169,9 @@ namespace VelvaTec.PackageValidator.Package
         private void CreateConformanceArea_SummaryTests()
         {
             _testCases.Add(new PKG_CDA_007(GetValidationItem("PKG_CDA_007"), _validatee));
-            _testCases.Add(new PKG_CDA_007(GetValidationItem("PKG_CDA_006"), _validatee));
+            _testCases.Add(new PKG_CDA_001(GetValidationItem("PKG_CDA_001"), _validatee));
+            _testCases.Add(new PKG_CDA_003(GetValidationItem("PKG_CDA_003"), _validatee));
+            _testCases.Add(new PKG_CDA_012(GetValidationItem("PKG_CDA_012"), _validatee));
             _testCases.Add(new PKG_CDA_013(GetValidationItem("PKG_CDA_013"), _validatee));
         }
 

@@ -52,6 +52,11 @@ namespace VelvaTec.PackageValidator.Package
         public string BaseDir { get; set; }
         public XmlDocument CDAInputXmlDocument { get; set; }
         public IList<string> OtherSignFiles { get; set; }
+
+        /// <summary>
+        /// Length of the zip folder that holds CDA_ROOT.XML, without its trailing slash.
+        /// </summary>
+        public int PackageBasePathLength => ValidatorHelper.GetBaseDir(this).TrimEnd('/').Length;
                 
         public Validatee(PackageValidatorContext packageValidatorContext)
         {
