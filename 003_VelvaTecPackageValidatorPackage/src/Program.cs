@@ -1,7 +1,8 @@
 /*
- * Starts the package validator: extracts the root document, signature and attachments of a CDA
- * package zip into the working directory, validates the package against the catalogue and writes
- * the report there, beside its stylesheet and images.
+ * Starts the package validator: extracts the root document and attachments of a CDA package zip
+ * into the working directory, so that any signed payload found there is another sign file, reads
+ * the signature from the package, validates the package against the catalogue and writes the
+ * report there, beside its stylesheet and images.
  */
 using System;
 using System.IO;
@@ -41,25 +42,24 @@ namespace VelvaTec.PackageValidator.Package
                 return 1;
             }
             Directory.CreateDirectory(workingDirectory);
-            foreach (var file in package.CDADocumentAttachments.Concat(new[] { package.CDASignature, package.CDADocumentRoot }).Where(f => f != null))
+            foreach (var file in package.CDADocumentAttachments.Concat(new[] { package.CDADocumentRoot }))
                 File.WriteAllBytes(Path.Combine(workingDirectory, file.FileName), file.FileContent);
             foreach (var reportFile in ReportFiles)
                 File.Copy(Path.Combine(baseDir, reportFile), Path.Combine(workingDirectory, reportFile), true);
 
             var cdaFile = Path.Combine(workingDirectory, package.CDADocumentRoot.FileName);
-            var signFile = package.CDASignature == null ? null : Path.Combine(workingDirectory, package.CDASignature.FileName);
-            var cdaDocument = Load(cdaFile);
+            var cdaDocument = Load(File.OpenRead(cdaFile));
             var context = new PackageValidatorContext
             {
                 WorkingDirectory = workingDirectory,
                 MessageType = cdaDocument?.DocumentElement?["title", PackageCheckerConstants.Hl7Ns]?.InnerText,
                 LocalFileToValidate = cdaFile,
                 InputZipFileName = zipFileName,
-                SignatureFileToValidate = signFile,
+                SignatureFileToValidate = package.CDASignature?.FileName,
                 CdaPackage = package,
                 SchemaPath = schemaPath,
                 CdaErrorCount = cdaDocument == null ? -1 : CountSchemaErrors(cdaFile, schemaPath),
-                SignatureXmlDocument = signFile == null ? null : Load(signFile),
+                SignatureXmlDocument = package.CDASignature == null ? null : Load(new MemoryStream(package.CDASignature.FileContent)),
                 CdaXmlDocument = cdaDocument
             };
 
@@ -78,12 +78,12 @@ namespace VelvaTec.PackageValidator.Package
         /// The document with its whitespace kept, which signature digests depend on; null when it
         /// is not well-formed XML.
         /// </summary>
-        private static XmlDocument Load(string fileName)
+        private static XmlDocument Load(Stream stream)
         {
             var document = new XmlDocument { PreserveWhitespace = true };
             try
             {
-                document.Load(fileName);
+                using (stream) document.Load(stream);
                 return document;
             }
             catch (XmlException)

@@ -105,7 +105,7 @@ namespace VelvaTec.PackageValidator.Package
                 try
                 {
                     var certStr = first(signature.GetElementsByTagName("X509Certificate", dsig));
-                    var signFileCert2 = new X509Certificate2(Encoding.ASCII.GetBytes(certStr));
+                    var signFileCert2 = new X509Certificate2(Convert.FromBase64String(certStr));
                     summary.Subject = signFileCert2.Subject;
                     summary.Certificate = signFileCert2;
 

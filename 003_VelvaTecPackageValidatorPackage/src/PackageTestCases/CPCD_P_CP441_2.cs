@@ -1,6 +1,6 @@
 /*
- * Checks that every package entry other than CDA_ROOT.XML and CDA_SIGN.XML, and the text of every
- * attachment element, ends in an extension on ValidatorHelper's restricted list. It is skipped for
+ * Checks that every package entry other than CDA_ROOT.XML and CDA_SIGN.XML, and the value of every
+ * attachment reference, ends in an extension on ValidatorHelper's restricted list. It is skipped for
  * the P2P target or when there are no entries and no attachments. Otherwise it starts at Pass and
  * each bad name sets Fail, with Output holding the last one.
  */
@@ -33,8 +33,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
             foreach (XElement item in _validatee.Attachments)
             {
-                // The element's text is checked, not its value attribute.
-                CheckFileName(item.Value, "Fail: File extension for file attachment '{0}' is invalid.");
+                CheckFileName((string)item.Attribute("value"), "Fail: File extension for file attachment '{0}' is invalid.");
             }
         }
 
