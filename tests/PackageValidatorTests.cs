@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using VelvaTec.PackageValidator.Package;
+using Xunit;
+
+public class PackageValidatorTests
+{
+    private static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGP4//8/AwAI/AL+XJ/PxwAAAABJRU5ErkJggg==");
+
+    /// <summary>Runs the start on the package and returns each test case's result (Pass, Fail, Not Run) and message by reference.</summary>
+    private static ILookup<string, string> Validate(string zipFileName)
+    {
+        var workingDirectory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        Assert.Equal(0, Program.Main(new[] { zipFileName, workingDirectory }));
+        var report = XDocument.Load(Path.Combine(workingDirectory, "CDA_ROOT.XML_PkgValResult.xml"));
+        return report.Descendants("TestDataItem").Where(item => item.Element("Result") != null)
+            .ToLookup(item => (string)item.Element("Reference"), item => Status[(string)item.Element("Result").Element("image").Element("IMG").Attribute("src")] + " " + (string)item.Element("Message"));
+    }
+
+    private static readonly System.Collections.Generic.Dictionary<string, string> Status = new System.Collections.Generic.Dictionary<string, string>
+    {
+        { "Accept.png", "Pass" }, { "No.png", "Fail" }, { "NA.png", "Not Run" }, { "Warning.png", "Warning" }
+    };
+
+    private static void AssertResults(ILookup<string, string> results, string expected, params string[] references)
+    {
+        foreach (var reference in references) Assert.True(results[reference].Single().StartsWith(expected), reference + ": " + results[reference].Single());
+    }
+
+    [Fact]
+    public void ValidPackagePassesEveryArea()
+    {
+        var results = Validate(PackageMaker.Make(PackageMaker.Root, null, ("scan.png", Png)));
+        Assert.Equal(76, results.Count);
+        AssertResults(results, "Pass", "PKG_CDA_014", "PKG_CDA_015", "PKG_CDA_020", "PKG_CDA_021", "CPCD_P_CP441_2",
+            "PKG_CDA_002", "PKG_CDA_006", "XSP_SCP_000", "XSP_SCP_002", "XSP_SDP_000", "XSP_SDP_002", "XSP_SDP_004_1", "XSP_SDP_013",
+            "PKG_CDA_027", "PKG_CDA_029", "PKG_CDA_030", "PKG_CDA_031", "XDM_ZIP_105", "DEXS_L_154", "DEXS_T_121",
+            "PKG_CDA_001", "PKG_CDA_003", "PKG_CDA_007", "PKG_CDA_012", "PKG_CDA_013");
+        AssertResults(results, "Not Run", "PKG_CDA_022", "CDAR_AS_053_06", "PKG_CDA_005");
+    }
+
+    [Fact]
+    public void RootChangedAfterSigningFailsTheManifestHashAndTheSummary()
+    {
+        var changedRoot = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(PackageMaker.Root).Replace("Event Summary", "Event summary"));
+        var results = Validate(PackageMaker.Make(changedRoot, null, ("scan.png", Png)));
+        AssertResults(results, "Pass", "XSP_SDP_002", "PKG_CDA_014");
+        AssertResults(results, "Fail", "PKG_CDA_027", "PKG_CDA_007", "PKG_CDA_013");
+    }
+
+    [Fact]
+    public void SignedPayloadChangedAfterSigningFailsTheSignatureChecks()
+    {
+        var results = Validate(PackageMaker.Make(PackageMaker.Root, signature => signature.Replace("2026-12-24T10:00:00", "2026-12-24T11:00:00"), ("scan.png", Png)));
+        AssertResults(results, "Pass", "PKG_CDA_027", "PKG_CDA_030");
+        AssertResults(results, "Fail", "XSP_SDP_002", "XSP_SDP_004_1", "XSP_SDP_013", "XSP_SDP_018", "PKG_CDA_024");
+    }
+
+    [Fact]
+    public void BrokenSignatureContentFailsItsOwnChecks()
+    {
+        var results = Validate(PackageMaker.Make(PackageMaker.Root,
+            signature => signature.Replace("2026-12-24T10:00:00+10:00", "yesterday").Replace("id=\"payload\"", "id=\"1payload\""), ("scan.png", Png)));
+        AssertResults(results, "Fail", "PKG_CDA_030", "XSP_SDP_000");
+        AssertResults(results, "Pass", "XSP_SCP_002", "PKG_CDA_031");
+    }
+
+    [Fact]
+    public void UnreferencedAndBadlyNamedFilesFailTheZipChecks()
+    {
+        var results = Validate(PackageMaker.Make(PackageMaker.Root, null, ("scan.png", Png), ("extra.txt", new byte[] { 1 })));
+        AssertResults(results, "Fail", "PKG_CDA_015", "DEXS_L_154", "PKG_CDA_003");
+        AssertResults(results, "Pass", "XDM_ZIP_105");
+
+        results = Validate(PackageMaker.Make(PackageMaker.Root, null, ("scan.png", Png), ("bad|name.png", Png)));
+        AssertResults(results, "Fail", "XDM_ZIP_105", "PKG_CDA_001");
+        AssertResults(results, "Not Run", "DEXS_L_154");
+    }
+
+    [Fact]
+    public void StartRefusesAMissingArgumentOrAPackageWithoutRoot()
+    {
+        Assert.Equal(2, Program.Main(new string[0]));
+        Assert.Equal(2, Program.Main(new[] { "missing.zip" }));
+        var zipFileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".zip");
+        using (var zip = ZipFile.Open(zipFileName, ZipArchiveMode.Create)) zip.CreateEntry("readme.txt");
+        Assert.Equal(1, Program.Main(new[] { zipFileName }));
+    }
+}
