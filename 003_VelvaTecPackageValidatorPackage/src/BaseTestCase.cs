@@ -10,6 +10,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Linq;
+using Ionic.Zip;
 
 namespace VelvaTec.PackageValidator.Package
 {
@@ -58,6 +59,19 @@ namespace VelvaTec.PackageValidator.Package
             if (!failed.Any()) return;
             TestCaseStatus = PackageTestCaseStatus.Fail;
             Output = failMessage + string.Join(", ", failed);
+        }
+
+        /// <summary>
+        /// Passes, then fails with one Output line for each zip file that isBad picks.
+        /// </summary>
+        protected void FailEachFile(Func<ZipEntry, bool> isBad, string failMessage)
+        {
+            TestCaseStatus = PackageTestCaseStatus.Pass;
+            foreach (var zfe in _validatee.Files.Where(isBad))
+            {
+                Output += "Fail: " + failMessage + zfe.FileName + '\n';
+                TestCaseStatus = PackageTestCaseStatus.Fail;
+            }
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace VelvaTec.PackageValidator.Package
                 File.Copy(Path.Combine(baseDir, reportFile), Path.Combine(workingDirectory, reportFile), true);
 
             var cdaFile = Path.Combine(workingDirectory, package.CDADocumentRoot.FileName);
-            var cdaDocument = Load(File.OpenRead(cdaFile));
+            var cdaDocument = Load(package.CDADocumentRoot.FileContent);
             var context = new PackageValidatorContext
             {
                 WorkingDirectory = workingDirectory,
@@ -59,7 +59,7 @@ namespace VelvaTec.PackageValidator.Package
                 CdaPackage = package,
                 SchemaPath = schemaPath,
                 CdaErrorCount = cdaDocument == null ? -1 : CountSchemaErrors(cdaFile, schemaPath),
-                SignatureXmlDocument = package.CDASignature == null ? null : Load(new MemoryStream(package.CDASignature.FileContent)),
+                SignatureXmlDocument = package.CDASignature == null ? null : Load(package.CDASignature.FileContent),
                 CdaXmlDocument = cdaDocument
             };
 
@@ -78,12 +78,12 @@ namespace VelvaTec.PackageValidator.Package
         /// The document with its whitespace kept, which signature digests depend on; null when it
         /// is not well-formed XML.
         /// </summary>
-        private static XmlDocument Load(Stream stream)
+        private static XmlDocument Load(byte[] content)
         {
             var document = new XmlDocument { PreserveWhitespace = true };
             try
             {
-                using (stream) document.Load(stream);
+                document.Load(new MemoryStream(content));
                 return document;
             }
             catch (XmlException)

@@ -1,3 +1,4 @@
+using System;
 using System.Xml;
 using VelvaTec.PackageValidator.Package.PackageConformanceAreas;
 
@@ -31,6 +32,23 @@ namespace VelvaTec.PackageValidator.Package
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// Passes when the XPath, formatted with the signed payload, signature and eSignature
+        /// prefixes, selects exactly one node that isValid accepts; otherwise fails with failOutput.
+        /// </summary>
+        protected void ValidateSingleNode(string xpathFormat, string failOutput, Func<XmlNode, bool> isValid = null)
+        {
+            if (!PreValidate()) return;
+            var nodeList = XmlSignDoc.SelectNodes(string.Format(xpathFormat, SplPfx, DsigPfx, ESigNs), NamespaceManager);
+            if (nodeList != null && nodeList.Count == 1 && (isValid == null || isValid(nodeList[0])))
+            {
+                TestCaseStatus = PackageTestCaseStatus.Pass;
+                return;
+            }
+            TestCaseStatus = PackageTestCaseStatus.Fail;
+            Output = failOutput;
         }
     }
 }

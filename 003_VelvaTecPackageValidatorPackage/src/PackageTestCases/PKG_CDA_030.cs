@@ -11,15 +11,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
         public override void Validate()
         {
-            if (!PreValidate()) return;
-            TestCaseStatus = PackageTestCaseStatus.Pass;
-            var xpath = string.Format("/{0}:signedPayload/{0}:signedPayloadData/{2}:eSignature/{2}:signingTime", SplPfx, DsigPfx, ESigNs);
-            XmlNodeList nodeList = XmlSignDoc.SelectNodes(xpath, NamespaceManager);
-            if (nodeList == null || nodeList.Count != 1 || !IsDateTime(nodeList[0].InnerText))
-            {
-                TestCaseStatus = PackageTestCaseStatus.Fail;
-                Output = "Fail: eSignature must hold exactly one signingTime that is a dateTime";
-            }
+            ValidateSingleNode("/{0}:signedPayload/{0}:signedPayloadData/{2}:eSignature/{2}:signingTime", "Fail: eSignature must hold exactly one signingTime that is a dateTime", node => IsDateTime(node.InnerText));
         }
 
         private static bool IsDateTime(string text)

@@ -1,8 +1,6 @@
 /*
  * Checks that the eSignature names its approver by exactly one personId.
  */
-using System.Xml;
-
 namespace VelvaTec.PackageValidator.Package.PackageTestCases
 {
     internal class PKG_CDA_031 : SignatureBaseTestCase
@@ -11,15 +9,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
         public override void Validate()
         {
-            if (!PreValidate()) return;
-            TestCaseStatus = PackageTestCaseStatus.Pass;
-            var xpath = string.Format("/{0}:signedPayload/{0}:signedPayloadData/{2}:eSignature//{2}:personId", SplPfx, DsigPfx, ESigNs);
-            XmlNodeList nodeList = XmlSignDoc.SelectNodes(xpath, NamespaceManager);
-            if (nodeList == null || nodeList.Count != 1 || nodeList[0].InnerText.Trim() == "")
-            {
-                TestCaseStatus = PackageTestCaseStatus.Fail;
-                Output = "Fail: eSignature must name its approver by exactly one personId";
-            }
+            ValidateSingleNode("/{0}:signedPayload/{0}:signedPayloadData/{2}:eSignature//{2}:personId", "Fail: eSignature must name its approver by exactly one personId", node => node.InnerText.Trim() != "");
         }
     }
 }

@@ -1,9 +1,6 @@
 /*
  * Fails each zip entry that is encrypted.
  */
-using System.Linq;
-using Ionic.Zip;
-
 namespace VelvaTec.PackageValidator.Package.PackageTestCases
 {
     internal class XDM_ZIP_106 : BaseTestCase
@@ -12,12 +9,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
         public override void Validate()
         {
-            TestCaseStatus = PackageTestCaseStatus.Pass;
-            foreach (ZipEntry zfe in _validatee.Files.Where(entry => entry.UsesEncryption))
-            {
-                Output += "Fail: zip entry is encrypted: " + zfe.FileName + '\n';
-                TestCaseStatus = PackageTestCaseStatus.Fail;
-            }
+            FailEachFile(entry => entry.UsesEncryption, "zip entry is encrypted: ");
         }
     }
 }

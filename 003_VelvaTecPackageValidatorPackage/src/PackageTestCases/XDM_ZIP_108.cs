@@ -1,7 +1,6 @@
 /*
  * Fails each zip entry that is neither stored nor deflated.
  */
-using System.Linq;
 using Ionic.Zip;
 
 namespace VelvaTec.PackageValidator.Package.PackageTestCases
@@ -12,12 +11,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
         public override void Validate()
         {
-            TestCaseStatus = PackageTestCaseStatus.Pass;
-            foreach (ZipEntry zfe in _validatee.Files.Where(entry => entry.CompressionMethod != CompressionMethod.None && entry.CompressionMethod != CompressionMethod.Deflate))
-            {
-                Output += "Fail: zip entry is neither stored nor deflated: " + zfe.FileName + '\n';
-                TestCaseStatus = PackageTestCaseStatus.Fail;
-            }
+            FailEachFile(entry => entry.CompressionMethod != CompressionMethod.None && entry.CompressionMethod != CompressionMethod.Deflate, "zip entry is neither stored nor deflated: ");
         }
     }
 }

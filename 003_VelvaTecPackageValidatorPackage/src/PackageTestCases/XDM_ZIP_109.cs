@@ -2,7 +2,6 @@
  * Fails each zip entry whose path is absolute or climbs out of the package.
  */
 using System.Linq;
-using Ionic.Zip;
 
 namespace VelvaTec.PackageValidator.Package.PackageTestCases
 {
@@ -12,12 +11,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
         public override void Validate()
         {
-            TestCaseStatus = PackageTestCaseStatus.Pass;
-            foreach (ZipEntry zfe in _validatee.Files.Where(entry => entry.FileName.StartsWith("/") || entry.FileName.Split('/').Contains("..")))
-            {
-                Output += "Fail: zip entry path leaves the package: " + zfe.FileName + '\n';
-                TestCaseStatus = PackageTestCaseStatus.Fail;
-            }
+            FailEachFile(entry => entry.FileName.StartsWith("/") || entry.FileName.Split('/').Contains(".."), "zip entry path leaves the package: ");
         }
     }
 }

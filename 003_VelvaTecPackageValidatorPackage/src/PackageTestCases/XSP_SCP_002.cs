@@ -11,15 +11,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
         public override void Validate()
         {
-            if (!PreValidate()) return;
-            TestCaseStatus = PackageTestCaseStatus.Pass;
-            var xpath = string.Format("/{0}:signedPayload/{0}:signedPayloadData", SplPfx, DsigPfx, ESigNs);
-            XmlNodeList nodeList = XmlSignDoc.SelectNodes(xpath, NamespaceManager);
-            if (nodeList == null || nodeList.Count != 1 || ((XmlElement)nodeList[0]).GetAttribute("id") == "")
-            {
-                TestCaseStatus = PackageTestCaseStatus.Fail;
-                Output = "Fail: signedPayload must hold exactly one signedPayloadData element with an id";
-            }
+            ValidateSingleNode("/{0}:signedPayload/{0}:signedPayloadData", "Fail: signedPayload must hold exactly one signedPayloadData element with an id", node => ((XmlElement)node).GetAttribute("id") != "");
         }
     }
 }
