@@ -16,7 +16,7 @@ internal static class PackageMaker
 
     /// <summary>
     /// Entries are (name under Folder, content). The root packaged may differ from the one signed,
-    /// and editSignature may change the signature file after signing.
+    /// and editSignature may change the signature file after signing, or leave it out by giving null.
     /// </summary>
     internal static string Make(byte[] packagedRoot, Func<string, string> editSignature, params (string Name, byte[] Content)[] entries)
     {
@@ -24,7 +24,8 @@ internal static class PackageMaker
         using (var zip = ZipFile.Open(zipFileName, ZipArchiveMode.Create))
         {
             Add(zip, "CDA_ROOT.XML", packagedRoot);
-            Add(zip, "CDA_SIGN.XML", Encoding.UTF8.GetBytes((editSignature ?? (text => text))(Sign(Root))));
+            var signature = (editSignature ?? (text => text))(Sign(Root));
+            if (signature != null) Add(zip, "CDA_SIGN.XML", Encoding.UTF8.GetBytes(signature));
             foreach (var (name, content) in entries) Add(zip, name, content);
         }
         return zipFileName;

@@ -82,6 +82,30 @@ public class PackageValidatorTests
     }
 
     [Fact]
+    public void UnsignedPackageIsReportedAsUnsigned()
+    {
+        var results = Validate(PackageMaker.Make(PackageMaker.Root, signature => null, ("scan.png", Png)));
+        AssertResults(results, "Fail Fail: Signature file 'CDA_SIGN.XML' not found", "PKG_CDA_006");
+        AssertResults(results, "Fail Fail: Test could not be run. Xml Signature file is missing.", "XSP_SDP_000");
+        AssertResults(results, "Fail Fail: CDA Package has NOT been signed with a NASH PKI certificate", "CPCD_023744", "CPCD_023748");
+    }
+
+    [Fact]
+    public void RootThatIsNotXmlIsReportedAsMissing()
+    {
+        var results = Validate(PackageMaker.Make(Encoding.UTF8.GetBytes("this is not xml <<"), null));
+        AssertResults(results, "Fail Fail: Test could not be run. CDA document is missing.", "CDAR_AS_050");
+    }
+
+    [Fact]
+    public void ScriptInAnHtmlAttachmentOfARenderedRootFails()
+    {
+        var renderedRoot = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(PackageMaker.Root).Replace("<ClinicalDocument", "<?xml-stylesheet type=\"text/xsl\" href=\"render.xsl\"?><ClinicalDocument"));
+        var results = Validate(PackageMaker.Make(renderedRoot, null, ("scan.png", Png), ("page.html", Encoding.UTF8.GetBytes("<html><script>alert(1)</script></html>"))));
+        AssertResults(results, "Fail Fail: Attachment file  IHE_XDM/SUBSET01/page.html contains executable script code.", "CDAR_AS_053_06");
+    }
+
+    [Fact]
     public void StartRefusesAMissingArgumentOrAPackageWithoutRoot()
     {
         Assert.Equal(2, Program.Main(new string[0]));

@@ -272,6 +272,7 @@ namespace VelvaTec.PackageValidator.Package
 
         public static bool CheckCertificateHasPolicy(X509Certificate2 certificate, string policyOid)
         {
+            if (certificate == null) return false;
             var c2 = new X509Certificate2Collection(certificate);
             var result = c2.Find(X509FindType.FindByCertificatePolicy, policyOid, false);
             return result.Count == 1;

@@ -46,14 +46,20 @@ namespace VelvaTec.PackageValidator.Package
         }
 
         /// <summary>
-        /// True when the CDA document names a stylesheet that renders it.
+        /// True when the CDA document names a stylesheet that renders it; false when it is not XML.
         /// </summary>
         public static bool IsCDAStyleRenderingTemplate(string cdaFileName)
         {
             using (var reader = XmlReader.Create(cdaFileName))
             {
-                while (reader.Read() && reader.NodeType != XmlNodeType.Element)
-                    if (reader.NodeType == XmlNodeType.ProcessingInstruction && reader.Name == "xml-stylesheet") return true;
+                try
+                {
+                    while (reader.Read() && reader.NodeType != XmlNodeType.Element)
+                        if (reader.NodeType == XmlNodeType.ProcessingInstruction && reader.Name == "xml-stylesheet") return true;
+                }
+                catch (XmlException)
+                {
+                }
             }
             return false;
         }

@@ -12,7 +12,7 @@ using HtmlAgilityPack;
 namespace VelvaTec.PackageValidator.Package.PackageTestCases
 {
    
-    internal class CDAR_AS_050: BaseTestCase
+    internal class CDAR_AS_050: InputXmlBaseTestCase
     {
         public CDAR_AS_050(ValidationItem tcr, Validatee validatee) : base(tcr, validatee)
         {
@@ -23,6 +23,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
         /// </summary>
         public override void Validate()
         {
+            if (!PreValidate()) return;
             var linkHtmlNodes = _validatee.CDAInputXmlDocument.GetElementsByTagName("linkHtml");
             if (linkHtmlNodes.Count == 0) return;  // there are no linkHtml links to check, so the test case  trivially passes
             IList<string> referencedNamesNotInPackage = new List<string>();    // Collect the referenced file names

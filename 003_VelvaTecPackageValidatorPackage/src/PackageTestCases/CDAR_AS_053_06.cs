@@ -3,7 +3,7 @@
  * extension, or when an HTML attachment holds a script element or an attribute value starting with
  * javascript:. It runs only for documents that ValidatorHelper reports as using the CDA style
  * rendering template, and otherwise returns without setting a status. HTML entries are read from
- * disk after the package base directory is stripped from their zip names.
+ * the working directory after the package base directory is stripped from their zip names.
  */
 using System;
 using System.IO;
@@ -58,11 +58,13 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                     string fileToCheck = "";
 
                     // If the zip name does not start with the base directory, the path stays
-                    // empty, File.Exists returns false and the file is not scanned.
+                    // the working directory, File.Exists returns false and the file is not scanned.
                     if (fZip.FileName.StartsWith(basedir))
                     {
                         fileToCheck = fZip.FileName.Substring(basedir.Length);
                     }
+
+                    fileToCheck = _validatee.WorkingDirectory + "\\" + fileToCheck;
 
                     if (File.Exists(fileToCheck))
                     {
