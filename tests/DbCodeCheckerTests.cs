@@ -57,13 +57,25 @@ public class TerminologyValidatorTests
     {
         var path = DbCodeCheckerTests.CreateStore("INSERT INTO tbl_conceptqry (code, codeSystem, codeSystemVersion, displayName, referenceSet)"
             + " VALUES ('22298006', '2.16.840.1.113883.6.96', '', 'Myocardial infarction', '');");
-        var validator = new TerminologyValidator(new DbCodeChecker(new SqlCeHelper(path)));
         var document = new System.Xml.XmlDocument();
         document.Load(Path.Combine(Path.GetDirectoryName(typeof(DbCodeCheckerTests).Assembly.Location), "sample.xml"));
 
-        var results = validator.ValidateTerminology(document);
+        // The document's version 1.3 lies in the item's range 1.25 to 1.5 whatever the culture's decimal separator.
+        var originalCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        try
+        {
+            foreach (var culture in new[] { "en-AU", "de-DE" })
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(culture);
+                var results = new TerminologyValidator(new DbCodeChecker(new SqlCeHelper(path))).ValidateTerminology(document);
 
-        Assert.Equal(new[] { "22298006:CodeFound", "12345:CodeNotFound" },
-            results.Select(r => r.CodedText.Code + ":" + r.Status).ToArray());
+                Assert.Equal(new[] { "22298006:CodeFound", "12345:CodeNotFound" },
+                    results.Select(r => r.CodedText.Code + ":" + r.Status).ToArray());
+            }
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = originalCulture;
+        }
     }
 }

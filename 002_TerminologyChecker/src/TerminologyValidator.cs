@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using TerminologyChecker.Configuration;
@@ -184,8 +185,8 @@ namespace TerminologyChecker
 
         /// <summary>
         /// Follows the document code to a template root through _codeToTemplate, then reads that
-        /// templateId's extension as a decimal. With code C mapped to root R and R's extension 1.3,
-        /// the version is 1.3. It stays zero when the code, the mapping or the templateId is
+        /// templateId's extension as a decimal written with a dot, whatever the culture. With code C
+        /// mapped to root R and R's extension 1.3, the version is 1.3. It stays zero when the code, the mapping or the templateId is
         /// missing, or the extension is blank. A non-numeric extension makes Convert.ToDecimal
         /// throw.
         /// </summary>
@@ -207,7 +208,7 @@ namespace TerminologyChecker
                     {
                         version = string.IsNullOrWhiteSpace(versionNode.Value)
                             ? decimal.Zero
-                            : Convert.ToDecimal(versionNode.Value);
+                            : Convert.ToDecimal(versionNode.Value, CultureInfo.InvariantCulture);
                     }
                 }
             }

@@ -77,8 +77,9 @@ namespace TerminologyChecker
         private static int FindElementIndex(XmlElement element)
         {
             XmlNode parentNode = element.ParentNode;
-            // A well-formed document has exactly one root element, so its position is 1.
-            if (parentNode is XmlDocument)
+            // A well-formed document has exactly one root element, so its position is 1. An element
+            // with no parent stands alone too, and BuildXPath then runs out of parents.
+            if (parentNode is XmlDocument || parentNode == null)
             {
                 return 1;
             }
@@ -87,10 +88,9 @@ namespace TerminologyChecker
             int index = 1;
             foreach (XmlNode candidate in parent.ChildNodes)
             {
-                // Only element children with the same local name are counted, whatever their
-                // namespace, which gives XPath's 1-based position. For example, the third 'entry'
-                // sibling returns 3.
-                if (candidate is XmlElement && candidate.LocalName == element.LocalName)
+                // Only element children with the same local name and namespace are counted, which
+                // gives XPath's 1-based position. For example, the third 'entry' sibling returns 3.
+                if (candidate is XmlElement && candidate.LocalName == element.LocalName && candidate.NamespaceURI == element.NamespaceURI)
                 {
                     if (candidate == element)
                     {

@@ -7,6 +7,7 @@
 namespace TerminologyChecker.Configuration
 {
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
 
     /// <summary>
@@ -110,9 +111,10 @@ namespace TerminologyChecker.Configuration
 
         private static decimal SafeDecimal(string str)
         {
-            // A missing or blank version becomes 0. Any other text is parsed with the current
-            // culture, so "1.5" gives 1.5m and non-numeric text throws FormatException.
-            return string.IsNullOrWhiteSpace(str) ? 0 : decimal.Parse(str);
+            // A missing or blank version becomes 0. Any other text is parsed with a dot as the
+            // decimal separator whatever the culture, so "1.5" gives 1.5m and non-numeric text
+            // throws FormatException.
+            return string.IsNullOrWhiteSpace(str) ? 0 : decimal.Parse(str, CultureInfo.InvariantCulture);
         }
     }
 }
