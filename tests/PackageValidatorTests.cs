@@ -26,6 +26,14 @@ public class PackageValidatorTests
         { "Accept.png", "Pass" }, { "No.png", "Fail" }, { "NA.png", "Not Run" }, { "Warning.png", "Warning" }
     };
 
+    /// <summary>The test root with each pair of values replaced: old, new, old, new and so on.</summary>
+    private static byte[] RootWith(params string[] replacements)
+    {
+        var text = Encoding.UTF8.GetString(PackageMaker.Root);
+        for (var i = 0; i < replacements.Length; i += 2) text = text.Replace(replacements[i], replacements[i + 1]);
+        return Encoding.UTF8.GetBytes(text);
+    }
+
     private static void AssertResults(ILookup<string, string> results, string expected, params string[] references)
     {
         foreach (var reference in references) Assert.True(results[reference].Single().StartsWith(expected), reference + ": " + results[reference].Single());
@@ -46,7 +54,7 @@ public class PackageValidatorTests
     [Fact]
     public void RootChangedAfterSigningFailsTheManifestHashAndTheSummary()
     {
-        var changedRoot = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(PackageMaker.Root).Replace("Event Summary", "Event summary"));
+        var changedRoot = RootWith("Event Summary", "Event summary");
         var results = Validate(PackageMaker.Make(changedRoot, null, ("scan.png", Png)));
         AssertResults(results, "Pass", "XSP_SDP_002", "PKG_CDA_014");
         AssertResults(results, "Fail", "PKG_CDA_027", "PKG_CDA_007", "PKG_CDA_013");
@@ -98,11 +106,65 @@ public class PackageValidatorTests
     }
 
     [Fact]
-    public void ScriptInAnHtmlAttachmentOfARenderedRootFails()
+    public void ScriptOrExternalLinkInAnHtmlAttachmentOfARenderedRootFails()
     {
-        var renderedRoot = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(PackageMaker.Root).Replace("<ClinicalDocument", "<?xml-stylesheet type=\"text/xsl\" href=\"render.xsl\"?><ClinicalDocument"));
+        const string Stylesheet = "<?xml-stylesheet type=\"text/xsl\" href=\"render.xsl\"?><ClinicalDocument";
+        var renderedRoot = RootWith("<ClinicalDocument", Stylesheet);
         var results = Validate(PackageMaker.Make(renderedRoot, null, ("scan.png", Png), ("page.html", Encoding.UTF8.GetBytes("<html><script>alert(1)</script></html>"))));
         AssertResults(results, "Fail Fail: Attachment file  IHE_XDM/SUBSET01/page.html contains executable script code.", "CDAR_AS_053_06");
+
+        var linkOnly = RootWith("<ClinicalDocument", Stylesheet, "<reference value=\"scan.png\"/>", "");
+        results = Validate(PackageMaker.Make(linkOnly, null, ("page.html", Encoding.UTF8.GetBytes("<html><a href=\"http://example.org/\">x</a></html>"))));
+        AssertResults(results, "Fail Fail: Attachment file  IHE_XDM/SUBSET01/page.html contains links to external resources.", "CDAR_AS_053_07");
+    }
+
+    [Fact]
+    public void UnusualReferencesAreReportedWithoutStoppingTheRun()
+    {
+        var root = RootWith("<reference value=\"scan.png\"/>", "<reference value=\"scan\"/><reference value=\"https://example.org/scan.png\"/></value>"
+            + "<value mediaType=\"image/png\" xsi:type=\"ED\"><reference/>", "Event Summary", "Diagnostic Imaging Report");
+        var results = Validate(PackageMaker.Make(root, null, ("scan", Png)));
+        AssertResults(results, "Fail Reference is not found.", "PKG_CDA_019");
+        AssertResults(results, "Fail Failed: extension '' did not match MIME Type 'image/png'", "CPCD_024630");
+        AssertResults(results, "Fail Fail: 'value' element has more than 1 'reference' element'.", "PKG_024988");
+        AssertResults(results, "Pass", "DEXS_L_154");
+    }
+
+    [Fact]
+    public void ZipAttachmentWithoutACdaPackageReferenceFails()
+    {
+        var root = RootWith("<reference value=\"scan.png\"/>", "<reference value=\"scan.png\"/></value>"
+            + "<value mediaType=\"application/x.electronichealth.cda.package\" xsi:type=\"ED\"><reference value=\"b.zip\"/>");
+        var results = Validate(PackageMaker.Make(root, null, ("scan.png", Png), ("a.zip", Png), ("b.zip", Png)));
+        AssertResults(results, "Fail Fail: File IHE_XDM/SUBSET01/a.zip does not have the correct media type", "PKG_CDA_023");
+    }
+
+    [Fact]
+    public void SignatureReferenceOutsideThePayloadFails()
+    {
+        var results = Validate(PackageMaker.Make(PackageMaker.Root, signature => signature.Replace("<Signature ", "<Signature id=\"payload\" "), ("scan.png", Png)));
+        AssertResults(results, "Fail Reference element is not found in signature.", "XSP_SDP_001");
+
+        results = Validate(PackageMaker.Make(PackageMaker.Root, signature => signature.Replace("URI=\"#payload\"", "URI=\"\""), ("scan.png", Png)));
+        AssertResults(results, "Fail Fail", "XSP_SDP_008");
+    }
+
+    [Fact]
+    public void ResultsKeepTheirOverridesAndEachCaseRunsUnderItsOwnEntry()
+    {
+        var workingDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        var zipFileName = PackageMaker.Make(PackageMaker.Root, null);
+        var validatee = new Validatee(new PackageValidatorContext { WorkingDirectory = workingDirectory, LocalFileToValidate = Path.Combine(PackageMaker.DataDirectory, "CDA_ROOT.XML"),
+            InputZipFileName = zipFileName, CdaPackage = Nehta.VendorLibrary.CDAPackage.CDAPackage.Read(zipFileName) });
+        var items = File.ReadLines(Path.Combine(PackageMaker.DataDirectory, "..", "PackageValidationItems.tsv")).Skip(1).Select(line => line.Split('\t'))
+            .Select(fields => new ValidationItem(fields[0], fields[1], fields[2], fields[3])).ToList();
+        Assert.Equal(new[] { "PKG_CDA_006", "P2P_T12" },
+            new TestCaseManager(validatee, items).GetTestCases(new System.Collections.Generic.List<string> { "PKG_CDA_006", "P2P_T12" }).Select(testCase => testCase.GetType().Name));
+
+        var validator = new PackageValidator(validatee, items, workingDirectory);
+        validator.ValidatePackage();
+        validator.Result.TestCases.First().OverrideResult = "Pass";
+        Assert.Equal(1, validator.Result.CountOverrides());
     }
 
     [Fact]

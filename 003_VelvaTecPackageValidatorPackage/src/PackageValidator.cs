@@ -55,7 +55,7 @@ namespace VelvaTec.PackageValidator.Package
                     Status = r.TestCaseStatus,
                     XPath = r.ErrorMessage + " " + r.Description,
                     ErrorMessage = r.Output
-                });
+                }).ToList();
 
 
             Result = new PackageValidationResult

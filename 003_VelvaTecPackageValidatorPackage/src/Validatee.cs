@@ -164,9 +164,9 @@ namespace VelvaTec.PackageValidator.Package
                     return _referencedAttachmentValues;
                 }
                 
-                // Takes each reference's value attribute and removes duplicates. For example, two
-                // references to "a.pdf" and one to "b.png" give "a.pdf" and "b.png".
-                _referencedAttachmentValues = Attachments.Select(rf => rf.Attributes("value").First().Value).Distinct().ToList();                    
+                // Takes each reference's value attribute, where it has one, and removes duplicates.
+                // For example, two references to "a.pdf" and one to "b.png" give "a.pdf" and "b.png".
+                _referencedAttachmentValues = Attachments.Attributes("value").Select(value => value.Value).Distinct().ToList();                    
                 return _referencedAttachmentValues;
             }
         }
@@ -176,9 +176,11 @@ namespace VelvaTec.PackageValidator.Package
             get
             {
                 if (_atomicAttachmentValues != null) return _atomicAttachmentValues;
-                
+                // When there is no CDA, an empty list is returned without caching it.
+                if (CDAInputXml == null) return new List<string>();
+
                 _atomicAttachmentValues = CDAInputXml.Descendants(PackageCheckerConstants.HL7NS + "reference")
-                        .Where(cd => IsEDElement(cd.Parent) && !MediaTypeCdaPackage(cd.Parent) && !cd.Attribute("value").Value.Contains(":") && !cd.Attribute("value").Value.StartsWith("#")).Select(cd => cd.Attribute("value").Value).ToList();
+                        .Where(cd => IsEDElement(cd.Parent) && !MediaTypeCdaPackage(cd.Parent) && cd.Attribute("value") != null && !cd.Attribute("value").Value.Contains(":") && !cd.Attribute("value").Value.StartsWith("#")).Select(cd => cd.Attribute("value").Value).ToList();
 
                 return _atomicAttachmentValues;
             }
@@ -189,6 +191,7 @@ namespace VelvaTec.PackageValidator.Package
             get
             {
                 if (_externalAtomicElements != null) return _externalAtomicElements;
+                if (CDAInputXml == null) return new List<XElement>();
 
                 // Uses the opposite value test to AtomicAttachmentsValues: values with a colon or
                 // a leading "#" count as external.

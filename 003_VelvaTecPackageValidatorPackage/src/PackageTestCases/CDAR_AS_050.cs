@@ -46,8 +46,8 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                     continue;
                 }
                 // Percent-escapes are decoded so that "scan%20one.pdf" is looked up as "scan
-                // one.pdf".
-                var rfFileName = System.Web.HttpUtility.UrlDecode(href);
+                // one.pdf", while a plus sign stays as it is.
+                var rfFileName = System.Uri.UnescapeDataString(href);
                 referencedNamesNotInPackage.Add(rfFileName);
             }
 

@@ -105,9 +105,10 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                     }
                 }
             }
-            else
+            else if (TestCaseStatus != PackageTestCaseStatus.Fail)
             {
-                // When there are no attachment elements the status is set to NotRun here.
+                // When there are no attachment elements and no HTML file failed, the status is set
+                // to NotRun here.
                 TestCaseStatus = PackageTestCaseStatus.NotRun;
             }
         }

@@ -55,15 +55,14 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
         {
             try
             {
-                // new TimeSpan(1000) is 1000 ticks, that is 0.1 milliseconds, for fetching
-                // revocation data.
+                // One second for fetching revocation data.
                 var chain = new System.Security.Cryptography.X509Certificates.X509Chain
                 {
                     ChainPolicy =
                     {
                         RevocationMode = System.Security.Cryptography.X509Certificates.X509RevocationMode.Online,
                         RevocationFlag = System.Security.Cryptography.X509Certificates.X509RevocationFlag.EndCertificateOnly,
-                        UrlRetrievalTimeout = new TimeSpan(1000),
+                        UrlRetrievalTimeout = TimeSpan.FromMilliseconds(1000),
                         VerificationTime = summary.SignTime
                     }
                 };

@@ -24,16 +24,17 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
             foreach (XElement item in _validatee.Attachments)
             {
-                // First() requires each attachment element to have a value attribute.
-                var refValue = item.Attributes("value").First().Value;
+                // An attachment element without a value attribute names no package file.
+                var refValue = item.Attributes("value").FirstOrDefault()?.Value;
                 if (!_validatee.FileNames.Contains(refValue))
                     continue;  // A testcase already exists for this condition; skip it if it comes up
 
                 if (item.Parent == null) continue;  // safety first
                 var mediaType = item.Parent.Attribute("mediaType").Value;
                 var fileExtensions = ValidatorHelper.UnrestrictedMediaTypeToFileExtension(mediaType);
-                // The extension is lower-cased and stripped of its dot: "Scan.PDF" becomes "pdf".
-                var refExtension = Path.GetExtension(refValue).ToLower().Substring(1);
+                // The extension is lower-cased and stripped of its dot: "Scan.PDF" becomes "pdf", and
+                // a name without one gives "".
+                var refExtension = Path.GetExtension(refValue).ToLower().TrimStart('.');
 
                 if (!fileExtensions.Contains(refExtension))
                 {

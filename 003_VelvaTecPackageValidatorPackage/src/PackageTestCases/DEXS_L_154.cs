@@ -46,10 +46,9 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 				}
 				else
 				{
-					string relativePath = "";
+					string relativePath = zfe.FileName;
 					// Only the prefix is stripped; with a base of "X/", the entry "X/scan.pdf"
-					// becomes "scan.pdf". An entry outside the base still adds an empty string to
-					// the list.
+					// becomes "scan.pdf". An entry outside the base keeps its whole name.
 					if (zfe.FileName.StartsWith(packageLocation))
 					{
 						relativePath = zfe.FileName.Substring(packageLocation.Length);
@@ -66,9 +65,9 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 				if (vattr == null)
 					continue;
 
-				// Decoding lets "my%20scan.pdf" match the zip entry "my scan.pdf"; UrlDecode also
-				// turns '+' into a space.
-				string reference = System.Web.HttpUtility.UrlDecode(vattr.Value);
+				// Decoding lets "my%20scan.pdf" match the zip entry "my scan.pdf", while a plus sign
+				// stays as it is.
+				string reference = Uri.UnescapeDataString(vattr.Value);
 				refFileNames.Add(reference);
 
 			}
@@ -77,7 +76,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 			// name. Fail if no match is found
 			foreach (string referenceFileName in refFileNames)
             {
-				if (referenceFileName.ToLower().StartsWith("http://"))
+				if (referenceFileName.ToLower().StartsWith("http://") || referenceFileName.ToLower().StartsWith("https://"))
                 {
 					continue;
                 }

@@ -33,7 +33,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 				// anywhere in the path counts, as in "docs/old_readme.txt".
 				if (Regex.IsMatch(zfe.FileName, @"/?(INDEX.HTM|README.TXT|METADATA.XML)", RegexOptions.IgnoreCase))
                 {
-					Output = "Fail: Package can't contain Index.htm, readme.txt or metadata.xml - Found '" +zfe.FileName + Environment.NewLine;
+					Output += "Fail: Package can't contain Index.htm, readme.txt or metadata.xml - Found '" +zfe.FileName + Environment.NewLine;
 					TestCaseStatus = PackageTestCaseStatus.Fail;
 				}
 			}			

@@ -24,7 +24,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 			List<XElement> listReference = (from cd in _validatee.CDAInputXml.Descendants(PackageCheckerConstants.HL7NS + "reference")
 											where cd.Parent != null
 												&& cd.Parent.Name == PackageCheckerConstants.HL7NS + "value"
-												&& !cd.Attribute("value").Value.Contains(":")
+												&& cd.Attribute("value") != null && !cd.Attribute("value").Value.Contains(":")
 											select cd).ToList();
 
 			if (!_validatee.DocumentAllowsExternalReferences())
@@ -39,9 +39,8 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 				//count the references for each value element			
 				foreach (var currentRef in listReference)
 				{
-					// Descendants looks below the current reference element itself, and a count of
-					// zero matches neither branch, so the loop moves on.
-					int counter = currentRef.Descendants(PackageCheckerConstants.HL7NS + "reference").ToList().Count();
+					// Counts the reference elements of the value element that holds the current one.
+					int counter = currentRef.Parent.Elements(PackageCheckerConstants.HL7NS + "reference").ToList().Count();
 					if (counter == 1)
 					{
 						continue;

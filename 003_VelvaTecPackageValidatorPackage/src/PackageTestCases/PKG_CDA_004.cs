@@ -27,7 +27,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 											where cd.Parent != null
 												&& cd.Parent.Name == PackageCheckerConstants.HL7NS + "value"
 												&& cd.Parent.Attribute("mediaType").Value != "application/x.electronichealth.cda.package"
-												&& !cd.Attribute("value").Value.StartsWith("http://")
+												&& cd.Attribute("value") != null && !cd.Attribute("value").Value.StartsWith("http://")
 												&& !cd.Attribute("value").Value.StartsWith("https://")
 												&& !cd.Attribute("value").Value.StartsWith("#")
 											select cd).ToList();

@@ -25,7 +25,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 			List<XElement> listElementsContainingReferences = (from cd in _validatee.CDAInputXml.Descendants(PackageCheckerConstants.HL7NS + "reference")
 															  where cd.Parent != null
 																  && cd.Parent.Name == PackageCheckerConstants.HL7NS + "value"
-																  && !cd.Attribute("value").Value.StartsWith("http://")
+																  && cd.Attribute("value") != null && !cd.Attribute("value").Value.StartsWith("http://")
 																  && !cd.Attribute("value").Value.StartsWith("https://")
 																  && !cd.Attribute("value").Value.StartsWith("#")
 															  select cd.Parent).ToList();

@@ -20,8 +20,8 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             foreach (var element in _validatee.Attachments)
             {
                 var attr1 = from a in element.Attributes("value") select a;
-                var value = attr1.First().Value;
-                if (!_validatee.ReferencedAttachmentsValues.Contains(value))
+                var value = attr1.FirstOrDefault()?.Value;
+                if (value != null && !_validatee.ReferencedAttachmentsValues.Contains(value))
                 {
                     continue;
                 }

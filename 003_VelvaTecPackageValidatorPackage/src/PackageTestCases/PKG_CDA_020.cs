@@ -35,7 +35,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             foreach (var element in _validatee.Attachments)
             {
                 var attr1 = from a in element.Attributes("value") select a;
-                var value = attr1.First().Value;
+                var value = attr1.FirstOrDefault()?.Value;
                 if (!_validatee.PackagedAttachements.Contains(value))
                 {
                     continue;
@@ -53,14 +53,14 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                     var attrIntigrityCheck = parentElement.Attributes().FirstOrDefault(a1 => a1.Name == "integrityCheck");
                     if (attrIntigrityCheck != null)
                     {
-                        SHA1 sha1 = new SHA1CryptoServiceProvider();
                         var referenceAttr = element.Attributes("value").FirstOrDefault();
                         var fileName = _validatee.WorkingDirectory + "\\" + referenceAttr.Value;
 
                         if (File.Exists(fileName))
                         {
                             byte[] file = File.ReadAllBytes(fileName);
-                            byte[] hash = sha1.ComputeHash(file);
+                            byte[] hash;
+                            using (SHA1 sha1 = new SHA1CryptoServiceProvider()) hash = sha1.ComputeHash(file);
                             string hashHex = Convert.ToBase64String(hash, 0, hash.Length);
                             if (!hashHex.Equals(attrIntigrityCheck.Value))
                             {

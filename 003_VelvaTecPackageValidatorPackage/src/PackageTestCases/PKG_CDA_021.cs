@@ -61,7 +61,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
                         if (attachmentExtensions.Count == 0 && Target == "MHR")
                         {
-                            Output = "Fail: mediaType attribute '" + mediaTypeAttribute.Value + "' is not legal for element '" + PackageXmlHelper.GetPath(parentElement) + "'" + Environment.NewLine;
+                            Output += "Fail: mediaType attribute '" + mediaTypeAttribute.Value + "' is not legal for element '" + PackageXmlHelper.GetPath(parentElement) + "'" + Environment.NewLine;
                             TestCaseStatus = PackageTestCaseStatus.Fail;
                             isValid = false;
                         }
@@ -93,7 +93,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                 }
                 else
                 {
-                    Output = "Fail: mediaType attribute is not present for element '" + PackageXmlHelper.GetPath(parentElement) + "'" + Environment.NewLine;
+                    Output += "Fail: mediaType attribute is not present for element '" + PackageXmlHelper.GetPath(parentElement) + "'" + Environment.NewLine;
                     TestCaseStatus = PackageTestCaseStatus.Fail;
                     isValid = false;
                 }

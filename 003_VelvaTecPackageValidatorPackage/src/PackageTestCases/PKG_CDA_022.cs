@@ -60,7 +60,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                 {
                     if (_validatee.CDAPackage.CDADocumentAttachments == null || _validatee.CDAPackage.CDADocumentAttachments.Count < 1)
                     {
-                        Output = "Fail: could not find the attcahed file  " + referenceFileName;
+                        Output += "Fail: could not find the attcahed file  " + referenceFileName + Environment.NewLine;
                         TestCaseStatus = PackageTestCaseStatus.Fail;
                     }
                     else
@@ -68,15 +68,15 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                         var file = _validatee.CDAPackage.CDADocumentAttachments.FirstOrDefault(x => string.CompareOrdinal(x.FileName, referenceFileName) == 0);
                         if (file == null)
                         {
-                            Output = "Fail: could not find the attcahed file " + referenceFileName;
+                            Output += "Fail: could not find the attcahed file " + referenceFileName + Environment.NewLine;
                             TestCaseStatus = PackageTestCaseStatus.Fail;
                         }
                         else
                         {
-                            var sha1 = new SHA1CryptoServiceProvider();
-                            byte[] hash = sha1.ComputeHash(file.FileContent);
+                            byte[] hash;
+                            using (var sha1 = new SHA1CryptoServiceProvider()) hash = sha1.ComputeHash(file.FileContent);
                             string hashHex = Convert.ToBase64String(hash, 0, hash.Length);
-                            if (string.Compare(hashHex, attrIntigrityCheck.Value, StringComparison.OrdinalIgnoreCase) != 0)
+                            if (string.CompareOrdinal(hashHex, attrIntigrityCheck.Value) != 0)
                             {
                                 Output += "Fail: integrityCheck hash is invalid for attached package '" +
                                                         PackageXmlHelper.GetPath(parentElement) + "'" + Environment.NewLine;
@@ -87,7 +87,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                 }
                 else
                 {
-                    Output = "Fail: integrityCheck hash is missing for attched package '" +
+                    Output += "Fail: integrityCheck hash is missing for attched package '" +
                                             PackageXmlHelper.GetPath(parentElement) + "'" + Environment.NewLine;
                     TestCaseStatus = PackageTestCaseStatus.Fail;
                 }

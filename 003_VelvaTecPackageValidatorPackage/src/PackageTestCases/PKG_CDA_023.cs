@@ -15,7 +15,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!PreValidate()) return;
             foreach (var file in _validatee.Files.Where(a => a.FileName.ToUpper().EndsWith(".ZIP")))
             {
-                TestCaseStatus = PackageTestCaseStatus.Pass;
+                if (TestCaseStatus != PackageTestCaseStatus.Fail) TestCaseStatus = PackageTestCaseStatus.Pass;
                 var attachmentNameMatchWithFile = false;
 
                 var packageFileName = file.FileName.Substring(file.FileName.LastIndexOf('/') + 1);
@@ -51,7 +51,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                     continue;//Test case pass if media type is correct
                 }
                 TestCaseStatus = PackageTestCaseStatus.Fail;
-                Output = "Fail: File " + file.FileName + " does not have the correct media type of application/x.electronichealth.cda.package" + System.Environment.NewLine;
+                Output += "Fail: File " + file.FileName + " does not have the correct media type of application/x.electronichealth.cda.package" + System.Environment.NewLine;
             }
         }
     }

@@ -45,9 +45,8 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                        
                         while (referenceElement.ParentNode != null)
                         {
-                            // Name includes any prefix, so the walk stops only at an element whose
-                            // qualified name is exactly "signatures".
-                            if (string.CompareOrdinal(referenceElement.ParentNode.Name, "signatures") == 0)
+                            // LocalName leaves out any prefix, so sp:signatures stops the walk too.
+                            if (string.CompareOrdinal(referenceElement.ParentNode.LocalName, "signatures") == 0)
                             {
                                 TestCaseStatus = PackageTestCaseStatus.Fail;
                                 Output = "Reference element is not found in signature.";

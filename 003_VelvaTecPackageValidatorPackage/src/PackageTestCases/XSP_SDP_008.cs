@@ -30,11 +30,11 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             var urlNodePath = string.Format("/{0}:signedPayload/{0}:signedPayloadData/@id", SplPfx);
             var urlNode = XmlSignDoc.SelectSingleNode(urlNodePath, NamespaceManager);
 
-            // A missing id or a missing URI fails the case. Otherwise the first character of the
-            // URI is dropped before comparing, so "#ID1" matches id="ID1". The comparison is
+            // A missing id or a missing or empty URI fails the case. Otherwise the first character
+            // of the URI is dropped before comparing, so "#ID1" matches id="ID1". The comparison is
             // case-sensitive, and only the first Reference URI is considered.
             if (urlNode == null ||
-                referenceUriNode == null ||
+                referenceUriNode == null || referenceUriNode.Value == "" ||
                 referenceUriNode.Value.Substring(1) != urlNode.Value)
             {
                 TestCaseStatus = PackageTestCaseStatus.Fail;
