@@ -186,9 +186,9 @@ namespace TerminologyChecker
         /// <summary>
         /// Follows the document code to a template root through _codeToTemplate, then reads that
         /// templateId's extension as a decimal written with a dot, whatever the culture. With code C
-        /// mapped to root R and R's extension 1.3, the version is 1.3. It stays zero when the code, the mapping or the templateId is
-        /// missing, or the extension is blank. A non-numeric extension makes Convert.ToDecimal
-        /// throw.
+        /// mapped to root R and R's extension 1.3, the version is 1.3. It stays zero when the code,
+        /// the mapping or the templateId is missing, or the extension is blank. A non-numeric
+        /// extension makes Convert.ToDecimal throw.
         /// </summary>
         private decimal GetDocumentVersion(XmlDocument cdaDocument, XmlNamespaceManager namespaceManager)
         {
