@@ -29,13 +29,13 @@ namespace TerminologyChecker
                 codedText.CodeSystemVersion = GetAttributeValue(codeElement, "codeSystemVersion");
             }
 
-            var originalTextNode = codeElement.GetElementsByTagName("originalText", "urn:hl7-org:v3");
+            var originalTextNode = codeElement.GetElementsByTagName("originalText", CheckerConstants.CdaNamespace);
             if (originalTextNode.Count == 1)
             {
                 codedText.OriginalText = originalTextNode[0].InnerText;
             }
 
-            var translationNodes = codeElement.GetElementsByTagName("translation", "urn:hl7-org:v3");
+            var translationNodes = codeElement.GetElementsByTagName("translation", CheckerConstants.CdaNamespace);
 
             if (translationNodes.Count > 0)
             {
@@ -55,14 +55,14 @@ namespace TerminologyChecker
         /// </summary>
         private static string GetAttributeValue(XmlElement element, string attributeName)
         {
-            var attibute = element.GetAttributeNode(attributeName);
+            var attribute = element.GetAttributeNode(attributeName);
 
-            if (attibute == null || string.IsNullOrEmpty(attibute.Value))
+            if (attribute == null || string.IsNullOrEmpty(attribute.Value))
             {
                 return null;
             }
 
-            return attibute.Value;
+            return attribute.Value;
         }
     }
 }

@@ -16,11 +16,11 @@ namespace TerminologyChecker
             Result = result;
         }
 
-        public CodeCheckResult(bool pass, CheckResult result, string acutalDisplayName)
+        public CodeCheckResult(bool pass, CheckResult result, string actualDisplayName)
         {
             Pass = pass;
             Result = result;
-            ActualDisplayName = acutalDisplayName;
+            ActualDisplayName = actualDisplayName;
         }
     }
 }

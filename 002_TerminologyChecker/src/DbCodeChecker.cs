@@ -63,8 +63,7 @@ namespace TerminologyChecker
                         terminologyItems.Add(codeSystemVersion);
                 }
             }
-            var result = string.Join("|", terminologyItems);
-            return result;
+            return string.Join("|", terminologyItems);
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace TerminologyChecker
         /// <summary>
         /// Separates the quoted display names in the list that GetActualDisplayName builds.
         /// </summary>
-        private const string delimeter = "','";
+        private const string Delimiter = "','";
 
         /// <summary>
         /// The code is upper-cased, and the version is normalised and then lower-cased, before
@@ -122,7 +122,7 @@ namespace TerminologyChecker
 
             if (validDisplayNames.Count() > 1)
             {
-                actualDisplayName = "One of: '" + validDisplayNames.Aggregate((i, j) => i + delimeter + j) + "'";
+                actualDisplayName = "One of: '" + validDisplayNames.Aggregate((i, j) => i + Delimiter + j) + "'";
             }
             else
             {

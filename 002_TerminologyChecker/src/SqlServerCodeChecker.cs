@@ -76,8 +76,7 @@ namespace TerminologyChecker
                     }
                 }
             }
-            var result = string.Join("|", terminologyItems);
-            return result;
+            return string.Join("|", terminologyItems);
         }
 
         /// <summary>

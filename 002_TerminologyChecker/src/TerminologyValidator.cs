@@ -48,8 +48,8 @@ namespace TerminologyChecker
         {
             XPathBuilderNamespaces = new Dictionary<string, string>
             {
-                {"urn:hl7-org:v3", "cda"},
-                {"http://ns.electronichealth.net.au/Ci/Cda/Extensions/3.0", "ext"}
+                {CheckerConstants.CdaNamespace, "cda"},
+                {CheckerConstants.CdaExtensionNamespace, "ext"}
             };
         }
 
@@ -162,14 +162,14 @@ namespace TerminologyChecker
             var xPath = XmlUtils.BuildXPath(idElement, XPathBuilderNamespaces);
 
             var extensionAttribute = idElement.Attributes["extension"];
-            var rootAttribut = idElement.Attributes["root"];
+            var rootAttribute = idElement.Attributes["root"];
 
             var extension = extensionAttribute != null && !string.IsNullOrWhiteSpace(extensionAttribute.Value)
                 ? extensionAttribute.Value
                 : string.Empty;
 
-            var root = rootAttribut != null && !string.IsNullOrWhiteSpace(rootAttribut.Value)
-                ? rootAttribut.Value
+            var root = rootAttribute != null && !string.IsNullOrWhiteSpace(rootAttribute.Value)
+                ? rootAttribute.Value
                 : string.Empty;
 
             var checkCodeExists = _codeChecker.CheckCodeExists(extension, root, null, null, null);
@@ -263,30 +263,27 @@ namespace TerminologyChecker
                 return new ValidationResult(validationItem, codedText, xPath, "No matching code system found", ValidationStatus.NoMatchingCodeSystem);
             }
 
-            IList<string> reSets = null;
+            IList<string> refSets = null;
             if (codeSystemToCheck.CodeSystem != PbsCodeSystemOid)
             {
-                reSets = validationItem.RefSets;
+                refSets = validationItem.RefSets;
             }
-            var result = CheckCode(codeSystemToCheck, reSets);
+            var result = CheckCode(codeSystemToCheck, refSets);
 
             if (result.Result == CheckResult.CodeNotFound)
             {
-                var validationResult = new ValidationResult(validationItem, codeSystemToCheck, xPath,
+                return new ValidationResult(validationItem, codeSystemToCheck, xPath,
                     $"No matching code found for '{codeSystemToCheck.Code}' in code system '{codeSystemToCheck.CodeSystem}' with code system version '{codeSystemToCheck.CodeSystemVersion}'", ValidationStatus.CodeNotFound);
-                return validationResult;
             }
             // The message embeds the expected names text built by
             // DbCodeCheckerHelper.GetActualDisplayName.
             if (result.Result == CheckResult.DisplayNameMismatch)
             {
-                var validationResult = new ValidationResult(validationItem, codeSystemToCheck, xPath,
+                return new ValidationResult(validationItem, codeSystemToCheck, xPath,
                     "Code found but the display name did not match. Expected: " + result.ActualDisplayName, ValidationStatus.DisplayNameMismatch);
-                return validationResult;
             }
 
-            var validationResult2 = new ValidationResult(validationItem, codeSystemToCheck, xPath, null, ValidationStatus.CodeFound);
-            return validationResult2;
+            return new ValidationResult(validationItem, codeSystemToCheck, xPath, null, ValidationStatus.CodeFound);
         }
 
         private bool UserWasUnableToFindCodeInSystem(CodedText codedTextToCheck)
@@ -463,8 +460,8 @@ namespace TerminologyChecker
         private static XmlNamespaceManager CreateCdaNamespaceManager(XmlDocument cdaDocument)
         {
             var nsmgr = new XmlNamespaceManager(cdaDocument.NameTable);
-            nsmgr.AddNamespace("cda", "urn:hl7-org:v3");
-            nsmgr.AddNamespace("ext", "http://ns.electronichealth.net.au/Ci/Cda/Extensions/3.0");
+            nsmgr.AddNamespace("cda", CheckerConstants.CdaNamespace);
+            nsmgr.AddNamespace("ext", CheckerConstants.CdaExtensionNamespace);
             return nsmgr;
         }
     }

@@ -44,8 +44,7 @@ namespace TerminologyChecker.Configuration
             {
                 // Entries sit inside a terminologyValidationItemCollection element and are written
                 // as add elements; clear and remove are also accepted.
-                var collection = ((TerminologyItemCollection)(base["terminologyValidationItemCollection"]));
-                return collection;
+                return (TerminologyItemCollection)base["terminologyValidationItemCollection"];
             }
         }
 
@@ -60,8 +59,7 @@ namespace TerminologyChecker.Configuration
             {
                 // The element name here is DocumentCodeToTemplateId, written in that case, with
                 // add, clear and remove entries inside it.
-                DocumentCodeToTemplateId documentCodeToTemplateId = ((DocumentCodeToTemplateId)(base["DocumentCodeToTemplateId"]));
-                return documentCodeToTemplateId;
+                return (DocumentCodeToTemplateId)base["DocumentCodeToTemplateId"];
             }
         }
     }
