@@ -45,11 +45,11 @@ namespace VelvaTec.PackageValidator.Package
         {
             _conformanceAreaList.ForEach(ca => ca.Validate());
             var resultXml = GenerateXmlResult();
-            var tpkgFileName = $"{_workingDirectory}\\{_validatee.FileName}_PkgValResult.xml";
-            CreateResultFile(resultXml, tpkgFileName);
+            var resultFileName = $"{_workingDirectory}\\{_validatee.FileName}_PkgValResult.xml";
+            CreateResultFile(resultXml, resultFileName);
 
             var testCases =
-                _conformanceAreaList.SelectMany(cal => cal.TestCases).Select(r => new PackageTestCaseResult
+                _conformanceAreaList.SelectMany(conformanceArea => conformanceArea.TestCases).Select(r => new PackageTestCaseResult
                 {
                     Name = r.Name,
                     Status = r.TestCaseStatus,
@@ -61,20 +61,20 @@ namespace VelvaTec.PackageValidator.Package
             Result = new PackageValidationResult
             {
                 ResultXml = resultXml,
-                ResultFileName = tpkgFileName,
+                ResultFileName = resultFileName,
 
                 TestCases = testCases
             };
             return true;
         }
 
-        private static void CreateResultFile(XmlDocument resultXml, string tpkgFileName)
+        private static void CreateResultFile(XmlDocument resultXml, string resultFileName)
         {
             var xmlProcessingInstruction = resultXml.CreateProcessingInstruction("xml-stylesheet",
                 "type=\"text/xsl\" href=\"PackageResultStyleSheet.xslt\"");
             resultXml.InsertBefore(xmlProcessingInstruction, resultXml.DocumentElement);
 
-            resultXml.Save(tpkgFileName);
+            resultXml.Save(resultFileName);
         }
 
         private XmlDocument GenerateXmlResult()
@@ -97,13 +97,13 @@ namespace VelvaTec.PackageValidator.Package
             _results = _resultsXml.CreateElement("Results");
             _resultsXml.DocumentElement.AppendChild(_results);
 
-            foreach (var cal in _conformanceAreaList)
-                GenerateConfromanceAreaResult(cal);
+            foreach (var conformanceArea in _conformanceAreaList)
+                GenerateConformanceAreaResult(conformanceArea);
 
             return _resultsXml;
         }
 
-        private void GenerateConfromanceAreaResult(ConformanceAreaBase conformanceAreaBase)
+        private void GenerateConformanceAreaResult(ConformanceAreaBase conformanceAreaBase)
         {
             GenerateTestHeading(conformanceAreaBase.ConformanceAreaName);
             foreach (var testCase in conformanceAreaBase.TestCases)
@@ -123,8 +123,7 @@ namespace VelvaTec.PackageValidator.Package
             }
             else if (testCase.TestCaseStatus == PackageTestCaseStatus.Warning)
             {
-                var value = testCase.Output;
-                GenerateTestWarning(testCase.Name, testCase.Description, value);
+                GenerateTestWarning(testCase.Name, testCase.Description, testCase.Output);
             }
             else
             {

@@ -1,7 +1,7 @@
 /*
  * Builds the package test catalogue once, when the manager is constructed, pairing each test case
  * class with its catalogue entry and the shared Validatee. Callers then pick the tests they want
- * by name with GetTestCases and link tests to each other with SetDependacies. Both lookups search
+ * by name with GetTestCases and link tests to each other with SetDependencies. Both lookups search
  * the single _testCases list built by CreateTests. That list keeps the order in which the
  * conformance areas and their tests are added.
  */
@@ -57,7 +57,7 @@ namespace VelvaTec.PackageValidator.Package
             CreateConformanceArea_XDM_ZIPTests();
             CreateConformanceArea_SummaryTests();
             // Test cases whose Name is null or empty are dropped here, so neither GetTestCases nor
-            // SetDependacies can ever select them.
+            // SetDependencies can ever select them.
             _testCases.RemoveAll(x => string.IsNullOrEmpty(x.Name));
         }
 
@@ -185,32 +185,31 @@ namespace VelvaTec.PackageValidator.Package
         }
 
         /// <summary>
-        /// Filters in catalogue order, not in the order of testsName. For example, a request for
+        /// Filters in catalogue order, not in the order of testNames. For example, a request for
         /// ["XSP_SDP_001", "PKG_CDA_002"] returns PKG_CDA_002 first. Repeated names in the request
         /// add nothing extra. A name that matches no test case is ignored.
         /// </summary>
-        public IEnumerable<BaseTestCase> GetTestCases(List<string> testsName)
+        public IEnumerable<BaseTestCase> GetTestCases(List<string> testNames)
         {
-            // ToList materialises the selection, so later changes to testsName or to the catalogue
+            // ToList materialises the selection, so later changes to testNames or to the catalogue
             // do not affect the returned sequence.
-            return _testCases.Where(x => testsName.Any(y => y == x.Name)).ToList();            
+            return _testCases.Where(x => testNames.Any(y => y == x.Name)).ToList();            
         }
 
         /// <summary>
-        /// Replaces, and does not extend, the Dependencies of the first test case named testsName;
+        /// Replaces, and does not extend, the Dependencies of the first test case named testName;
         /// calling it twice for the same test keeps only the second list.
         /// </summary>
-        public void SetDependacies(string testsName, List<string> dependancyList)
+        public void SetDependencies(string testName, List<string> dependencyList)
         {
-            var tc = _testCases.FirstOrDefault(x => x.Name == testsName);
+            var tc = _testCases.FirstOrDefault(x => x.Name == testName);
             // An unknown test name is silently ignored.
             if (tc == null) return;
 
             // Unknown dependency names are skipped without error, and the list follows catalogue
             // order. An empty dependencyList therefore clears the test's dependencies, and a test
             // that names itself becomes its own dependency.
-            List<BaseTestCase> dependancies = _testCases.Where(x => dependancyList.Any(y => y == x.Name)).ToList();
-            tc.Dependencies = dependancies;
+            tc.Dependencies = _testCases.Where(x => dependencyList.Any(y => y == x.Name)).ToList();
         }
     }
 }

@@ -2,7 +2,7 @@
  * Holds one package under validation: the CDA document, the signature document, the zip entries
  * and the result file paths, all taken from the validator context. The attachment views are
  * computed lazily on first read and then cached, each building on CDAInputXml.
- * ReferencedAttachmentsValues comes from Attachments, and PackagedAttachements compares that list
+ * ReferencedAttachmentsValues comes from Attachments, and PackagedAttachments compares that list
  * against the zip file names. The cached views are never recomputed, so they reflect the document
  * as it was at first access. External and local attachments are told apart by the reference's
  * value text.
@@ -200,7 +200,7 @@ namespace VelvaTec.PackageValidator.Package
             }
         }
 
-        public IList<string> PackagedAttachements
+        public IList<string> PackagedAttachments
         {
             get
             {
@@ -245,10 +245,10 @@ namespace VelvaTec.PackageValidator.Package
 
         private static bool MediaTypeCdaPackage(XElement element)
         {
-            XAttribute attribut = element.Attribute("mediaType");
+            XAttribute attribute = element.Attribute("mediaType");
 
             // Requires an exact, case-sensitive match of the mediaType attribute.
-            return attribut != null && attribut.Value == "application/x.electronichealth.cda.package";
+            return attribute != null && attribute.Value == "application/x.electronichealth.cda.package";
         }
 
         private static bool IsEDElement(XElement element)
@@ -258,8 +258,8 @@ namespace VelvaTec.PackageValidator.Package
             bool isValueElement = element.Name == PackageCheckerConstants.HL7NS + "value";
             bool isTextElement = element.Name == PackageCheckerConstants.HL7NS + "text";
             bool parentNameIsSection = element.Parent.Name == PackageCheckerConstants.HL7NS + "section";
-            XAttribute xsiTypeAttribut = element.Attribute(PackageCheckerConstants.XSINS + "type");
-            bool isEDAtt = xsiTypeAttribut != null &&  xsiTypeAttribut.Value == "ED";
+            XAttribute xsiTypeAttribute = element.Attribute(PackageCheckerConstants.XSINS + "type");
+            bool isEDAtt = xsiTypeAttribute != null &&  xsiTypeAttribute.Value == "ED";
 
             // A value element always qualifies, and so does any element typed xsi:type="ED". A
             // text element qualifies only outside a section, so observationMedia/value counts but

@@ -9,7 +9,7 @@ namespace VelvaTec.PackageValidator.Package.PackageConformanceAreas
 {
     public class ConformanceArea_CDA_DOC : ConformanceAreaBase
     {
-        private readonly List<string> _testsName = new List<string>
+        private readonly List<string> _testNames = new List<string>
         {
             "PKG_CDA_014","PKG_CDA_015","PKG_CDA_016","PKG_CDA_017","PKG_CDA_018",
             "PKG_CDA_019","PKG_CDA_020","PKG_CDA_021","PKG_CDA_022","PKG_CDA_023",
@@ -26,7 +26,7 @@ namespace VelvaTec.PackageValidator.Package.PackageConformanceAreas
         {
             // The TestCaseManager looks up each name in the list, and the test cases it returns
             // become this area's cases.
-            _testCases = testCaseManager.GetTestCases(_testsName);
+            _testCases = testCaseManager.GetTestCases(_testNames);
         }
     }
 }

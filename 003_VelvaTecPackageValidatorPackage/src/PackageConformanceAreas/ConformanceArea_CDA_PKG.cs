@@ -9,7 +9,7 @@ namespace VelvaTec.PackageValidator.Package.PackageConformanceAreas
 {
     public class ConformanceArea_CDA_PKG : ConformanceAreaBase
     {
-        private readonly List<string> _testsName = new List<string>
+        private readonly List<string> _testNames = new List<string>
         {
             "PKG_CDA_002","PKG_CDA_004","PKG_CDA_005", "PKG_CDA_006"
         };
@@ -19,7 +19,7 @@ namespace VelvaTec.PackageValidator.Package.PackageConformanceAreas
         public ConformanceArea_CDA_PKG(TestCaseManager testCaseManager)
             : base("CDA Package")
         {
-            _testCases = testCaseManager.GetTestCases(_testsName);
+            _testCases = testCaseManager.GetTestCases(_testNames);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace VelvaTec.PackageValidator.Package.PackageConformanceAreas
         };
 
         /// <summary>
-        /// PKG_CDA_002 and PKG_CDA_004 are not in this area's _testsName, so this area does not
+        /// PKG_CDA_002 and PKG_CDA_004 are not in this area's _testNames, so this area does not
         /// fetch them itself.
         /// </summary>
         private readonly List<string> PKG_CDA_012_dependencies = new List<string>() 
@@ -46,19 +46,19 @@ namespace VelvaTec.PackageValidator.Package.PackageConformanceAreas
             "PKG_CDA_031"
         };
         
-        private readonly List<string> _testsName = new List<string>()
+        private readonly List<string> _testNames = new List<string>()
         {
             "PKG_CDA_001", "PKG_CDA_003", "PKG_CDA_007", "PKG_CDA_013", "PKG_CDA_012"
         };
 
         public ConformanceArea_Summary(TestCaseManager testCaseManager) : base("CDA Package Summary")
         {
-            _testCases = testCaseManager.GetTestCases(_testsName);
-            testCaseManager.SetDependacies("PKG_CDA_001", PKG_CDA_001_dependencies);
-            testCaseManager.SetDependacies("PKG_CDA_003", PKG_CDA_003_dependencies);
-            testCaseManager.SetDependacies("PKG_CDA_007", PKG_esig_dependencies);
-            testCaseManager.SetDependacies("PKG_CDA_013", PKG_esig_dependencies);
-            testCaseManager.SetDependacies("PKG_CDA_012", PKG_CDA_012_dependencies);
+            _testCases = testCaseManager.GetTestCases(_testNames);
+            testCaseManager.SetDependencies("PKG_CDA_001", PKG_CDA_001_dependencies);
+            testCaseManager.SetDependencies("PKG_CDA_003", PKG_CDA_003_dependencies);
+            testCaseManager.SetDependencies("PKG_CDA_007", PKG_esig_dependencies);
+            testCaseManager.SetDependencies("PKG_CDA_013", PKG_esig_dependencies);
+            testCaseManager.SetDependencies("PKG_CDA_012", PKG_CDA_012_dependencies);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace VelvaTec.PackageValidator.Package.PackageConformanceAreas
             "XDM_ZIP_106", "XDM_ZIP_108", "XDM_ZIP_109"
         };
 
-        private readonly List<string> _testsName = new List<string>()
+        private readonly List<string> _testNames = new List<string>()
         {
             "XDM_ZIP_105", "XDM_ZIP_106", "XDM_ZIP_108", "XDM_ZIP_109", "DEXS_L_154", "DEXS_L_155", "DEXS_L_156",
             "DEXS_T_121","DEXS_T_125","P2P_T13"
@@ -28,12 +28,12 @@ namespace VelvaTec.PackageValidator.Package.PackageConformanceAreas
 
         public ConformanceArea_XDM_ZIP(TestCaseManager testCaseManager) : base("XDM ZIP Summary")
         {
-            _testCases = testCaseManager.GetTestCases(_testsName);
-            testCaseManager.SetDependacies("XDM_ZIP_105", XDM_ZIP_105_dependencies);
-            testCaseManager.SetDependacies("DEXS_L_154", XDM_ZIPdependencies);
-            testCaseManager.SetDependacies("DEXS_L_155", XDM_ZIPdependencies);
-            testCaseManager.SetDependacies("DEXS_L_156", XDM_ZIPdependencies);
-            testCaseManager.SetDependacies("P2P_T13", XDM_ZIPdependencies);
+            _testCases = testCaseManager.GetTestCases(_testNames);
+            testCaseManager.SetDependencies("XDM_ZIP_105", XDM_ZIP_105_dependencies);
+            testCaseManager.SetDependencies("DEXS_L_154", XDM_ZIPdependencies);
+            testCaseManager.SetDependencies("DEXS_L_155", XDM_ZIPdependencies);
+            testCaseManager.SetDependencies("DEXS_L_156", XDM_ZIPdependencies);
+            testCaseManager.SetDependencies("P2P_T13", XDM_ZIPdependencies);
         }
     }
 }

@@ -1,5 +1,5 @@
 /*
- * Builds the eSignature conformance area. It fetches the 32 checks named in _testsName from the
+ * Builds the eSignature conformance area. It fetches the 32 checks named in _testNames from the
  * shared test case manager, and registers the 24 XSP signature checks as the dependencies of
  * PKG_CDA_024.
  */
@@ -10,7 +10,7 @@ namespace VelvaTec.PackageValidator.Package.PackageConformanceAreas
     public class ConformanceArea_eSignature : ConformanceAreaBase
     {
         /// <summary>
-        /// These are the same 24 XSP ids that open _testsName, so PKG_CDA_024 depends on every
+        /// These are the same 24 XSP ids that open _testNames, so PKG_CDA_024 depends on every
         /// signature check grouped in this area.
         /// </summary>
         private readonly List<string> PKG_CDA_024_dependencies = new List<string>()
@@ -21,7 +21,7 @@ namespace VelvaTec.PackageValidator.Package.PackageConformanceAreas
             "XSP_SDP_013", "XSP_SDP_014", "XSP_SDP_015", "XSP_SDP_016", "XSP_SDP_017", "XSP_SDP_018", "XSP_SDP_019"
         };
 
-        private readonly List<string> _testsName = new List<string>()
+        private readonly List<string> _testNames = new List<string>()
         {
             "XSP_SCP_000", "XSP_SCP_001", "XSP_SCP_002",
             "XSP_SDP_000", "XSP_SDP_001", "XSP_SDP_002", "XSP_SDP_003", "XSP_SDP_004", "XSP_SDP_004_1", "XSP_SDP_005",
@@ -35,8 +35,8 @@ namespace VelvaTec.PackageValidator.Package.PackageConformanceAreas
         {
             // The area keeps only the cases the manager returns. The dependencies in the next line
             // are registered on the manager, not on this area.
-            _testCases = testCaseManager.GetTestCases(_testsName);
-            testCaseManager.SetDependacies("PKG_CDA_024", PKG_CDA_024_dependencies);
+            _testCases = testCaseManager.GetTestCases(_testNames);
+            testCaseManager.SetDependencies("PKG_CDA_024", PKG_CDA_024_dependencies);
         }
     }
 }

@@ -18,10 +18,10 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
         public override void Validate()
         {
-            if (!_validatee.PackagedAttachements.Any()) return;  // skip the testcase there are no attachments
+            if (!_validatee.PackagedAttachments.Any()) return;  // skip the testcase there are no attachments
             TestCaseStatus = PackageTestCaseStatus.Pass;  // allow testcase to fail if a file attached has an invalid file type
 
-            foreach (string item in _validatee.PackagedAttachements)
+            foreach (string item in _validatee.PackagedAttachments)
             {
                 // Folders are dropped, so "attach/scan.PDF" is checked as "scan.PDF".
                 CheckFileExtensionMimeType(Path.GetFileName(item));

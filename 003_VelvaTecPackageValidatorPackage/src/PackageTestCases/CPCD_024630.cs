@@ -19,7 +19,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
         }
         public override void Validate()
         {
-            if (!_validatee.PackagedAttachements.Any()) return;  // skip the testcase there are no attachments
+            if (!_validatee.PackagedAttachments.Any()) return;  // skip the testcase there are no attachments
             TestCaseStatus = PackageTestCaseStatus.Pass;  // allow testcase to fail if a file attached has an invalid file type
 
             foreach (XElement item in _validatee.Attachments)

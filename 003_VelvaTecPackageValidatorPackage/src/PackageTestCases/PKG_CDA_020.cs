@@ -26,7 +26,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                 return;
             }
 
-            if (_validatee.PackagedAttachements.Count == 0)
+            if (_validatee.PackagedAttachments.Count == 0)
             {
                 return;
             }
@@ -36,7 +36,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             {
                 var attr1 = from a in element.Attributes("value") select a;
                 var value = attr1.FirstOrDefault()?.Value;
-                if (!_validatee.PackagedAttachements.Contains(value))
+                if (!_validatee.PackagedAttachments.Contains(value))
                 {
                     continue;
                 }
