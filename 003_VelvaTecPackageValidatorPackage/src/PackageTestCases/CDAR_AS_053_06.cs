@@ -53,7 +53,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                 }
                 else if ((extension == "htm") || (extension == "html"))
                 {
-                    HtmlDocument htmlNode = new HtmlDocument();
+                    HtmlDocument htmlDocument = new HtmlDocument();
 
                     string fileToCheck = "";
 
@@ -68,11 +68,11 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
                     if (File.Exists(fileToCheck))
                     {
-                        htmlNode.LoadHtml(File.ReadAllText(fileToCheck));
+                        htmlDocument.LoadHtml(File.ReadAllText(fileToCheck));
 
                         //CDAR_AS_053_06 specific code to find executable "script"
 
-                        var scriptingNodes = (htmlNode.DocumentNode.SelectNodes("//script") ?? Enumerable.Empty<HtmlNode>()).ToList();
+                        var scriptingNodes = (htmlDocument.DocumentNode.SelectNodes("//script") ?? Enumerable.Empty<HtmlNode>()).ToList();
                         if (scriptingNodes.Count > 0)
                         {
                             Output = "Fail: Attachment file  " + fZip.FileName + " contains executable script code." + Environment.NewLine;
@@ -85,7 +85,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                             // Every attribute value on every element is tested case-insensitively,
                             // so onclick="JavaScript:go()" and href="javascript:void(0)" both
                             // match.
-                            var allNodes = (htmlNode.DocumentNode.SelectNodes("//*") ?? Enumerable.Empty<HtmlNode>()).ToList();
+                            var allNodes = (htmlDocument.DocumentNode.SelectNodes("//*") ?? Enumerable.Empty<HtmlNode>()).ToList();
                             var javascriptLinks =
                             allNodes.SelectMany(n => n.Attributes, (n, a) => new { n, a })
                                     .Where(t => t.a.Value.ToLower().StartsWith("javascript:"))

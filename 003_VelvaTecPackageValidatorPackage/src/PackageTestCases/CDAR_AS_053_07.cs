@@ -38,7 +38,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
                 if ((extension == "htm") || (extension == "html"))
                 {
-                    HtmlDocument htmlNode = new HtmlDocument();
+                    HtmlDocument htmlDocument = new HtmlDocument();
 
                     string fileToCheck = "";
 
@@ -57,9 +57,9 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
                     if (File.Exists(fileToCheck))
                     {
-                        htmlNode.LoadHtml(File.ReadAllText(fileToCheck));
+                        htmlDocument.LoadHtml(File.ReadAllText(fileToCheck));
 
-                        var allNodesWhichHaveHref = (htmlNode.DocumentNode.SelectNodes("//*[@href]") ?? Enumerable.Empty<HtmlNode>()).ToList();
+                        var allNodesWhichHaveHref = (htmlDocument.DocumentNode.SelectNodes("//*[@href]") ?? Enumerable.Empty<HtmlNode>()).ToList();
 
                         var externalLinks =
                         allNodesWhichHaveHref.SelectMany(n => n.Attributes, (n, a) => new {n, a})

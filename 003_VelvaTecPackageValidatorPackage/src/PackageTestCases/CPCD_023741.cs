@@ -10,8 +10,6 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 {
     internal class CPCD_023741 : BaseTestCase
     {
-        private const int MAX_FILE_SIZE = 10485760; //10Mb
-
         public CPCD_023741(ValidationItem tcr, Validatee validatee) : base(tcr, validatee)
         {
         }

@@ -11,8 +11,6 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 {
     internal class CPCD_023744 : BaseTestCase
     {
-        private const int MAX_FILE_SIZE = 10485760; //10Mb
-
         public CPCD_023744(ValidationItem tcr, Validatee validatee) : base(tcr, validatee)
         {
         }
@@ -21,22 +19,22 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
         {
             var summary = SignFileUtils.GetSignFileSummary(_validatee.XmlSignDoc);
 
-            if (!Step1(summary))
+            if (!HasOrganisationPolicyAndIdentifier(summary))
             {
                 Output = "Fail: CDA Package has NOT been signed with a NASH PKI certificate for a healthcare provider organisation, or a supporting organisation (a CSP or GSO).";
                 TestCaseStatus = PackageTestCaseStatus.Fail;
             }
-            else if (!Step2(summary))
+            else if (!IsIssuedByNashAuthority(summary))
             {
                 Output = "Fail: the CDA Package has NOT been signed with a certificate issued by the NASH Certification Authority.";
                 TestCaseStatus = PackageTestCaseStatus.Fail;
             }
-            else if (!Step3(summary))
+            else if (!WasCurrentAtSigningTime(summary))
             {
                 Output = "Fail:   the NASH PKI certificate used to sign the CDA package was NOT current at the time of signing.";
                 TestCaseStatus = PackageTestCaseStatus.Fail;
             }
-            else if (!Step4_5(summary))
+            else if (!HasValidChain(summary))
             {
                 Output = "Fail:  The certificate is NOT a valid NASH PKI certificate as issued by the NASH Certification Authority.";
                 TestCaseStatus = PackageTestCaseStatus.Fail;
@@ -51,7 +49,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
         /// error, including revocation that cannot be determined, makes Build return false; any
         /// exception also gives false.
         /// </summary>
-        private bool Step4_5(SignFileSummary summary)
+        private bool HasValidChain(SignFileSummary summary)
         {
             try
             {
@@ -74,7 +72,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             return false;
         }
 
-        private bool Step3(SignFileSummary summary)
+        private bool WasCurrentAtSigningTime(SignFileSummary summary)
         {
             // Both comparisons are strict: a signature made at exactly ValidFrom or exactly
             // ValidTo fails.
@@ -82,7 +80,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                    (summary.ValidTo.CompareTo(summary.SignTime) > 0);
         }
 
-        private bool Step2(SignFileSummary summary)
+        private bool IsIssuedByNashAuthority(SignFileSummary summary)
         {
             var issuer = summary.Certificate.Issuer;
             // The issuer must begin with one of four common names, the production and test forms
@@ -93,7 +91,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                     (issuer.StartsWith("CN=Test Medicare Australia Organisation Certification Authority"));
         }
 
-        private bool Step1(SignFileSummary summary)
+        private bool HasOrganisationPolicyAndIdentifier(SignFileSummary summary)
         {
             // Subject.Contains matches anywhere in the subject, so any of the four number strings
             // passes; CPCD_023748 accepts only the first.

@@ -19,22 +19,22 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
         {
             var summary = SignFileUtils.GetSignFileSummary(_validatee.XmlSignDoc);
 
-            if (!Step1(summary))
+            if (!HasOrganisationPolicyAndIdentifier(summary))
             {
                 Output = "Fail: CDA Package has NOT been signed with a NASH PKI certificate for a healthcare provider organisation";
                 TestCaseStatus = PackageTestCaseStatus.Fail;
             }
-            else if (!Step2(summary))
+            else if (!IsIssuedByNashAuthority(summary))
             {
                 Output = "Fail: the CDA Package has NOT been signed with a certificate issued by the NASH Certification Authority.";
                 TestCaseStatus = PackageTestCaseStatus.Fail;
             }
-            else if (!Step3(summary))
+            else if (!WasCurrentAtSigningTime(summary))
             {
                 Output = "Fail:   the NASH PKI certificate used to sign the CDA package was NOT current at the time of signing.";
                 TestCaseStatus = PackageTestCaseStatus.Fail;
             }
-            else if (!Step4_5(summary))
+            else if (!HasValidChain(summary))
             {
                 Output = "Fail:  The certificate is NOT a valid NASH PKI certificate as issued by the NASH Certification Authority.";
                 TestCaseStatus = PackageTestCaseStatus.Fail;
@@ -48,7 +48,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
         /// certificate only; Build returns false on any chain status error, and an exception is
         /// caught and reported as false.
         /// </summary>
-        private bool Step4_5(SignFileSummary summary)
+        private bool HasValidChain(SignFileSummary summary)
         {
             try
             {
@@ -71,7 +71,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             return false;
         }
 
-        private bool Step3(SignFileSummary summary)
+        private bool WasCurrentAtSigningTime(SignFileSummary summary)
         {
             // The signing time must lie strictly inside the validity period: signed one second
             // after ValidFrom passes, signed at ValidTo fails.
@@ -79,7 +79,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                    (summary.ValidTo.CompareTo(summary.SignTime) > 0);
         }
 
-        private bool Step2(SignFileSummary summary)
+        private bool IsIssuedByNashAuthority(SignFileSummary summary)
         {
             var issuer = summary.Certificate.Issuer;
             // Any of the four issuer common-name prefixes is accepted, test issuers included.
@@ -88,7 +88,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                    (issuer.StartsWith("CN=Test Medicare Australia Organisation Certificate Authority")) ||
                     (issuer.StartsWith("CN=Test Medicare Australia Organisation Certification Authority"));
         }
-        private bool Step1(SignFileSummary summary)
+        private bool HasOrganisationPolicyAndIdentifier(SignFileSummary summary)
         {
             // Both the organisation policy check and the subject substring must hold.
             return (SignFileUtils.CheckCertificateHasNashOrgPolicies(summary.Certificate)) && (summary.Subject.Contains("800362"));

@@ -9,8 +9,6 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 {
     internal class CPCD_024629 : BaseTestCase
     {
-        private const int MAX_FILE_SIZE = 10485760; //10Mb
-
         public CPCD_024629(ValidationItem tcr, Validatee validatee) : base(tcr, validatee)
         {
         }

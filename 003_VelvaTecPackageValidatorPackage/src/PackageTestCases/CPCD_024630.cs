@@ -11,9 +11,6 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 {
     internal class CPCD_024630 : BaseTestCase
     {
-
-        private const int MAX_FILE_SIZE = 10485760; //10Mb
-
         public CPCD_024630(ValidationItem tcr, Validatee validatee) : base(tcr, validatee)
         {
         }

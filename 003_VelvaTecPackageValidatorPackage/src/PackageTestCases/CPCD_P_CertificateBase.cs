@@ -86,12 +86,12 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             }
 
 
-            var stringHpioCda = rootAttribute.InnerText;
+            var authorRoot = rootAttribute.InnerText;
             // Example: a root of "1.2.3.8003621234567890" gives "8003621234567890"; a root without
             // 800362 yields an empty string and fails below.
-            var hpioIndex = stringHpioCda.IndexOf(HPIO_Prefix);
-            string strHpio1 = hpioIndex < 0 ? string.Empty : stringHpioCda.Substring(hpioIndex);
-            if (string.IsNullOrEmpty(strHpio1))
+            var hpioIndex = authorRoot.IndexOf(HPIO_Prefix);
+            string documentHpio = hpioIndex < 0 ? string.Empty : authorRoot.Substring(hpioIndex);
+            if (string.IsNullOrEmpty(documentHpio))
             {
                 Output = "ROOT document author HPIO content error";
                 TestCaseStatus = PackageTestCaseStatus.Fail;
@@ -107,17 +107,17 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
             if (ValidatorHelper.IsHealthcareServiceProviderOrganizationCertificate(_x509Certificate))
             {
-                var strHpio2 = ValidatorHelper.GetHpioFromHealthcareServiceProviderOrganizationCertificate(_x509Certificate);
+                var certificateHpio = ValidatorHelper.GetHpioFromHealthcareServiceProviderOrganizationCertificate(_x509Certificate);
 
                 // The comparison is exact and case-sensitive, and an empty certificate value
                 // always fails.
-                if (!string.IsNullOrEmpty(strHpio2) && strHpio2.Equals(strHpio1))
+                if (!string.IsNullOrEmpty(certificateHpio) && certificateHpio.Equals(documentHpio))
                 {
                     TestCaseStatus = PackageTestCaseStatus.Pass;
                 }
                 else
                 {
-                    Output = "Fail: SigFile HPI-O = " + strHpio2 + "   CDA Doc Author HIP-O = " + strHpio1;
+                    Output = "Fail: SigFile HPI-O = " + certificateHpio + "   CDA Doc Author HIP-O = " + documentHpio;
                     TestCaseStatus = PackageTestCaseStatus.Fail; 
                 }
 

@@ -40,7 +40,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 				foreach (var currentRef in listReference)
 				{
 					// Counts the reference elements of the value element that holds the current one.
-					int counter = currentRef.Parent.Elements(PackageCheckerConstants.HL7NS + "reference").ToList().Count();
+					int counter = currentRef.Parent.Elements(PackageCheckerConstants.HL7NS + "reference").Count();
 					if (counter == 1)
 					{
 						continue;

@@ -19,13 +19,13 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 			if (!_validatee.DocumentAllowsExternalReferences())
 				return;
 
-			var altElementsList = _validatee.ExternalAtomicElements;
+			var externalAtomicElements = _validatee.ExternalAtomicElements;
 
-			if (altElementsList.Count == 0)
+			if (externalAtomicElements.Count == 0)
 				return;
 
 			// A single parent with the attribute is enough to return without setting Pass.
-			IEnumerable<XElement> atomicElements = altElementsList.Where((cd) => cd.Parent.Attributes("integrityCheck").Any());
+			IEnumerable<XElement> atomicElements = externalAtomicElements.Where((cd) => cd.Parent.Attributes("integrityCheck").Any());
 			if (atomicElements.Any())
 				return;
 

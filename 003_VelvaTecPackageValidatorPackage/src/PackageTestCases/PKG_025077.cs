@@ -18,14 +18,14 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!_validatee.DocumentAllowsExternalReferences())
                 return;
 
-            var altElementsList = _validatee.ExternalAtomicElements;
+            var externalAtomicElements = _validatee.ExternalAtomicElements;
 
-            if (!altElementsList.Any())
+            if (!externalAtomicElements.Any())
                 return;
 
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
-            foreach (var refElement in altElementsList)
+            foreach (var refElement in externalAtomicElements)
             {
                 CheckMimeType(refElement);
             }

@@ -28,7 +28,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 				{
 					// Nested references count as well, so a value with one direct and one deeper
 					// reference gives 2 and fails.
-					int counter = currentRef.Descendants(PackageCheckerConstants.HL7NS + "reference").ToList().Count();
+					int counter = currentRef.Descendants(PackageCheckerConstants.HL7NS + "reference").Count();
 					if (counter == 1)
 					{
 						continue;

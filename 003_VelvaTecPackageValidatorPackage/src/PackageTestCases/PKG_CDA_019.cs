@@ -19,8 +19,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             var isValid = true;
             foreach (var element in _validatee.Attachments)
             {
-                var attr1 = from a in element.Attributes("value") select a;
-                var value = attr1.FirstOrDefault()?.Value;
+                var value = element.Attributes("value").FirstOrDefault()?.Value;
                 if (value != null && !_validatee.ReferencedAttachmentsValues.Contains(value))
                 {
                     continue;

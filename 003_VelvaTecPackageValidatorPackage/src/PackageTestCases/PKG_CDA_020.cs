@@ -31,11 +31,10 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                 return;
             }
 
-            var IsValid = true;
+            var isValid = true;
             foreach (var element in _validatee.Attachments)
             {
-                var attr1 = from a in element.Attributes("value") select a;
-                var value = attr1.FirstOrDefault()?.Value;
+                var value = element.Attributes("value").FirstOrDefault()?.Value;
                 if (!_validatee.PackagedAttachments.Contains(value))
                 {
                     continue;
@@ -50,8 +49,8 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                     {
                         continue;
                     }
-                    var attrIntigrityCheck = parentElement.Attributes().FirstOrDefault(a1 => a1.Name == "integrityCheck");
-                    if (attrIntigrityCheck != null)
+                    var integrityCheckAttribute = parentElement.Attributes().FirstOrDefault(a1 => a1.Name == "integrityCheck");
+                    if (integrityCheckAttribute != null)
                     {
                         var referenceAttr = element.Attributes("value").FirstOrDefault();
                         var fileName = _validatee.WorkingDirectory + "\\" + referenceAttr.Value;
@@ -62,12 +61,12 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                             byte[] hash;
                             using (SHA1 sha1 = new SHA1CryptoServiceProvider()) hash = sha1.ComputeHash(file);
                             string hashHex = Convert.ToBase64String(hash, 0, hash.Length);
-                            if (!hashHex.Equals(attrIntigrityCheck.Value))
+                            if (!hashHex.Equals(integrityCheckAttribute.Value))
                             {
                                 Output += "Fail: integrityCheck hash is invalid for element '" +
                                           PackageXmlHelper.GetPath(parentElement) + "'" + Environment.NewLine;
                                 TestCaseStatus = PackageTestCaseStatus.Fail;
-                                IsValid = false;
+                                isValid = false;
                             }
                         }
                         else
@@ -79,19 +78,19 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                                         referenceAttr.Value, PackageXmlHelper.GetPath(parentElement),
                                         Environment.NewLine);
                             TestCaseStatus = PackageTestCaseStatus.Fail;
-                            IsValid = false;
+                            isValid = false;
                         }
                     }
                     else
                     {
                         Output += "Fail: integrityCheck hash is missing for element '" + PackageXmlHelper.GetPath(parentElement) + "'" + Environment.NewLine;
                         TestCaseStatus = PackageTestCaseStatus.Fail;
-                        IsValid = false;
+                        isValid = false;
                     }
                 }
 
             }
-            if (IsValid)
+            if (isValid)
             {
                 TestCaseStatus = PackageTestCaseStatus.Pass;
             }

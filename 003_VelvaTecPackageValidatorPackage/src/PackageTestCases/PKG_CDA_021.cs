@@ -38,17 +38,17 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                 var mediaTypeAttribute = parentElement.Attributes().FirstOrDefault(a1 => a1.Name == "mediaType");
                 var valueAttribute = element.Attributes().FirstOrDefault(a => a.Name == "value");
 
-                var isMedieTypeCDA = mediaTypeAttribute != null && mediaTypeAttribute.Value.Equals("application/x.electronichealth.cda.package");
-                var isMedieTypeOctetStream = mediaTypeAttribute != null && mediaTypeAttribute.Value.Equals("application/octet-stream");
+                var isMediaTypeCDA = mediaTypeAttribute != null && mediaTypeAttribute.Value.Equals("application/x.electronichealth.cda.package");
+                var isMediaTypeOctetStream = mediaTypeAttribute != null && mediaTypeAttribute.Value.Equals("application/octet-stream");
 
-                if (_validatee.Attachments.Count == 1 & isMedieTypeCDA) return;
+                if (_validatee.Attachments.Count == 1 & isMediaTypeCDA) return;
 
-                if (isMedieTypeCDA)
+                if (isMediaTypeCDA)
                 {
                     continue;
                 }
 
-                if (isMedieTypeOctetStream)
+                if (isMediaTypeOctetStream)
                 {
                     continue;
                 }

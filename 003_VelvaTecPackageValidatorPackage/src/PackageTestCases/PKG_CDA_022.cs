@@ -54,9 +54,9 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                 }
 
                 string referenceFileName = referenceAttribute.Value;
-                var attrIntigrityCheck = parentElement.Attributes().FirstOrDefault(a1 => a1.Name == "integrityCheck");
+                var integrityCheckAttribute = parentElement.Attributes().FirstOrDefault(a1 => a1.Name == "integrityCheck");
 
-                if (attrIntigrityCheck != null)
+                if (integrityCheckAttribute != null)
                 {
                     if (_validatee.CDAPackage.CDADocumentAttachments == null || _validatee.CDAPackage.CDADocumentAttachments.Count < 1)
                     {
@@ -76,7 +76,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                             byte[] hash;
                             using (var sha1 = new SHA1CryptoServiceProvider()) hash = sha1.ComputeHash(file.FileContent);
                             string hashHex = Convert.ToBase64String(hash, 0, hash.Length);
-                            if (string.CompareOrdinal(hashHex, attrIntigrityCheck.Value) != 0)
+                            if (string.CompareOrdinal(hashHex, integrityCheckAttribute.Value) != 0)
                             {
                                 Output += "Fail: integrityCheck hash is invalid for attached package '" +
                                                         PackageXmlHelper.GetPath(parentElement) + "'" + Environment.NewLine;

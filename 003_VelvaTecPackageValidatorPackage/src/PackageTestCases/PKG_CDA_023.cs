@@ -5,7 +5,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 {
     /// <summary>
     /// Exported  refer to TR_Package 
-    /// /// </summary>
+    /// </summary>
     internal class PKG_CDA_023 : InputXmlBaseTestCase
     {
         public PKG_CDA_023(ValidationItem tcr, Validatee validatee) : base(tcr, validatee) { }

@@ -9,7 +9,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 {
     /// <summary>
     /// Exported  refer to TR_Package 
-    /// /// TC_CDA_027: Validate CDA package payload hash
+    /// TC_CDA_027: Validate CDA package payload hash
     /// The SHA1 hash of the CDA payload (CDA_ROOT.XML) MUST match the hash in the manifest element.
     /// </summary>
     internal class PKG_CDA_027 : SignatureBaseTestCase
@@ -32,7 +32,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             TestCaseStatus = PackageTestCaseStatus.Pass;
             SHA1 sha1 = new SHA1CryptoServiceProvider();
             byte[] file = File.ReadAllBytes(_validatee.CDAFileToValidate);
-            byte[] hash = sha1.ComputeHash(file.ToArray());
+            byte[] hash = sha1.ComputeHash(file);
             var hashString = Convert.ToBase64String(hash, 0, hash.Length);
             XmlNodeList refList = XmlSignDoc.SelectNodes(string.Format("//{0}:Reference", DsigPfx), NamespaceManager);
             int refCount = 0;
@@ -66,7 +66,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                         var algorithmAtt = node.Attributes.GetNamedItem("Algorithm");
                         if (algorithmAtt != null)
                         {
-                            referenceAlgorithm = node.Attributes.GetNamedItem("Algorithm").InnerXml;
+                            referenceAlgorithm = algorithmAtt.InnerXml;
                         }
                     }
                 }
@@ -94,7 +94,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                 ((hasExpectedPayloadReferenceCount) ? "" : "Reference count:  Expected - 1,  Found - " + (refCount).ToString()) +
                 ((hasExpectedReferenceUrl) ? "" : Environment.NewLine + "URI Match:  Expected - " + cda.FileName + ",  Found - " + referenceURI) +
                 ((hasExpectedPayloadHash) ? "" : Environment.NewLine + "Hash check:  Expected - " + hashString + ",  Found - " + referenceHash) +
-                ((hasExpectedReferenceAlgorithm) ? "" : Environment.NewLine + "Algorithm check:  Expected - " + "http://www.w3.org/2000/09/xmldsig#sha1" + ",  Found - " + (referenceAlgorithm == null ? "Nothing" : referenceAlgorithm));
+                ((hasExpectedReferenceAlgorithm) ? "" : Environment.NewLine + "Algorithm check:  Expected - " + algorithm + ",  Found - " + (referenceAlgorithm == null ? "Nothing" : referenceAlgorithm));
 
             if (hasExpectedPayloadReferenceCount && hasExpectedReferenceUrl && hasExpectedPayloadHash && hasExpectedReferenceAlgorithm)
             {

@@ -32,7 +32,7 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
         private readonly string _signatureSchemaLocation;
         private readonly string _signedPayloadSchemaLocation;
         private readonly string _xmlDsigCoreSchemaLocation;
-        private readonly string _packagePath = string.Empty;
+        private readonly string _schemaPath = string.Empty;
         /// <summary>
         /// Collects Severity and Message lines from ValidationHandler; it starts null, and
         /// appending to null yields just the appended text.
@@ -44,11 +44,11 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
         {
             // SchemaPath is placed directly before "cdar2", so it needs its trailing separator:
             // "C:\schemas\" gives "C:\schemas\cdar2\CDA.xsd".
-            _packagePath = validatee.SchemaPath;
-            _cdaSchema = string.Format("{0}cdar2\\CDA.xsd", _packagePath);
-            _signatureSchemaLocation = string.Format("{0}cdar2\\cdaPackage-eSignature-2012.xsd", _packagePath);
-            _xmlDsigCoreSchemaLocation = string.Format("{0}cdar2\\{1}", _packagePath, XmlDsigCoreSchema);
-            _signedPayloadSchemaLocation = string.Format("{0}cdar2\\{1}", _packagePath, SignedPayLoadSchema);
+            _schemaPath = validatee.SchemaPath;
+            _cdaSchema = string.Format("{0}cdar2\\CDA.xsd", _schemaPath);
+            _signatureSchemaLocation = string.Format("{0}cdar2\\{1}", _schemaPath, SignatureSchema);
+            _xmlDsigCoreSchemaLocation = string.Format("{0}cdar2\\{1}", _schemaPath, XmlDsigCoreSchema);
+            _signedPayloadSchemaLocation = string.Format("{0}cdar2\\{1}", _schemaPath, SignedPayLoadSchema);
         }
 
         public override void Validate()
@@ -128,8 +128,8 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             // Because a handler is attached, each schema violation raises ValidationHandler
             // instead of throwing, and only the signed payload and XML-DSig schemas are loaded.
             var xmlReaderSettings = new XmlReaderSettings() { ValidationType = ValidationType.Schema };
-            xmlReaderSettings.Schemas.Add("http://ns.electronichealth.net.au/xsp/xsd/SignedPayload/2010", _signedPayloadSchemaLocation);
-            xmlReaderSettings.Schemas.Add("http://www.w3.org/2000/09/xmldsig#", _xmlDsigCoreSchemaLocation);
+            xmlReaderSettings.Schemas.Add(PackageCheckerConstants.SplNs, _signedPayloadSchemaLocation);
+            xmlReaderSettings.Schemas.Add(PackageCheckerConstants.DSigNs, _xmlDsigCoreSchemaLocation);
             xmlReaderSettings.ValidationEventHandler += new ValidationEventHandler(ValidationHandler);
             // Only the first Signature found is validated.
             var xmlRdr = new XmlNodeReader(signatureNodeList[0]);

@@ -23,12 +23,12 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!PreValidate()) return;
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
-            var canonicalizationMethodNode = string.Format(
+            var canonicalizationMethodPath = string.Format(
                 "/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:SignedInfo/{1}:CanonicalizationMethod/@Algorithm",
                 SplPfx,
                 DsigPfx);
 
-            var xmlNode = XmlSignDoc.SelectSingleNode(canonicalizationMethodNode, NamespaceManager);
+            var xmlNode = XmlSignDoc.SelectSingleNode(canonicalizationMethodPath, NamespaceManager);
 
             // Only an Algorithm that is present and different fails the case. When the attribute
             // is missing the case stays Pass, and only the first CanonicalizationMethod found is

@@ -22,12 +22,12 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!PreValidate()) return;
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
-            var signatureMethodNode = string.Format(
+            var signatureMethodPath = string.Format(
                 "/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:SignedInfo/{1}:SignatureMethod/@Algorithm",
                 SplPfx,
                 DsigPfx);
 
-            var xmlNode = XmlSignDoc.SelectSingleNode(signatureMethodNode, NamespaceManager);
+            var xmlNode = XmlSignDoc.SelectSingleNode(signatureMethodPath, NamespaceManager);
 
             // A missing SignatureMethod Algorithm leaves the case at Pass. Only a different value,
             // compared exactly as a string, fails it, and only the first match is checked.

@@ -20,13 +20,13 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!PreValidate()) return;
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
-            var referenceNodeList = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:SignedInfo/{1}:Reference",
+            var referencePath = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:SignedInfo/{1}:Reference",
                SplPfx,
                DsigPfx);
 
             // The path runs through every Signature under signatures, so a Reference in any of
             // them satisfies the check.
-            var xmlNodeList = XmlSignDoc.SelectNodes(referenceNodeList, NamespaceManager);
+            var xmlNodeList = XmlSignDoc.SelectNodes(referencePath, NamespaceManager);
 
             if (xmlNodeList == null || xmlNodeList.Count == 0)
             {

@@ -20,12 +20,12 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
             // Existence of any references without a URI is failure
-            var referencesWithoutUri = string.Format(
+            var referencesWithoutUriPath = string.Format(
                 "/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:SignedInfo/{1}:Reference[not(@URI)]",
                 SplPfx,
                 DsigPfx);
 
-            var references = XmlSignDoc.SelectNodes(referencesWithoutUri, NamespaceManager);
+            var references = XmlSignDoc.SelectNodes(referencesWithoutUriPath, NamespaceManager);
 
             // Returns on the first failure, so a missing URI is reported before the Reference
             // count is looked at.

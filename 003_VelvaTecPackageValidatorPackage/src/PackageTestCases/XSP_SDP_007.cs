@@ -24,14 +24,14 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
-            var referencesNotStartingWithHash = string.Format(
+            var referencesNotStartingWithHashPath = string.Format(
                 "/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:SignedInfo/{1}:Reference[not(starts-with(@URI,'#'))]",
                 SplPfx,
                 DsigPfx);
 
             // A Reference with no URI attribute also matches not(starts-with(...)), because
             // starts-with on an empty node-set compares an empty string.
-            var references = XmlSignDoc.SelectNodes(referencesNotStartingWithHash, NamespaceManager);
+            var references = XmlSignDoc.SelectNodes(referencesNotStartingWithHashPath, NamespaceManager);
 
             // There is no return here, so the later checks still run; every failure writes the
             // same Output.

@@ -27,15 +27,15 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
             var referenceUriNode = XmlSignDoc.SelectSingleNode(referencesUriNodePath, NamespaceManager);
 
-            var urlNodePath = string.Format("/{0}:signedPayload/{0}:signedPayloadData/@id", SplPfx);
-            var urlNode = XmlSignDoc.SelectSingleNode(urlNodePath, NamespaceManager);
+            var idNodePath = string.Format("/{0}:signedPayload/{0}:signedPayloadData/@id", SplPfx);
+            var idNode = XmlSignDoc.SelectSingleNode(idNodePath, NamespaceManager);
 
             // A missing id or a missing or empty URI fails the case. Otherwise the first character
             // of the URI is dropped before comparing, so "#ID1" matches id="ID1". The comparison is
             // case-sensitive, and only the first Reference URI is considered.
-            if (urlNode == null ||
+            if (idNode == null ||
                 referenceUriNode == null || referenceUriNode.Value == "" ||
-                referenceUriNode.Value.Substring(1) != urlNode.Value)
+                referenceUriNode.Value.Substring(1) != idNode.Value)
             {
                 TestCaseStatus = PackageTestCaseStatus.Fail;
                 Output = "Fail";

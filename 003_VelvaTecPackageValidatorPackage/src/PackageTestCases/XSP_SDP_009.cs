@@ -20,11 +20,11 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!PreValidate()) return;
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
-            var transformNodeList = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:SignedInfo/{1}:Reference/{1}:Transforms",
+            var transformsPath = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:SignedInfo/{1}:Reference/{1}:Transforms",
                SplPfx,
                DsigPfx);
 
-            var xmlNodeList = XmlSignDoc.SelectNodes(transformNodeList, NamespaceManager);
+            var xmlNodeList = XmlSignDoc.SelectNodes(transformsPath, NamespaceManager);
 
             // One Transforms element under any Reference of any Signature is enough to pass; an
             // empty list fails.

@@ -19,11 +19,11 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!PreValidate()) return;
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
-            var transformNodeList = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:SignedInfo/{1}:Reference/{1}:Transforms/{1}:Transform",
+            var transformPath = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:SignedInfo/{1}:Reference/{1}:Transforms/{1}:Transform",
                SplPfx,
                DsigPfx);
 
-            var xmlNodeList = XmlSignDoc.SelectNodes(transformNodeList, NamespaceManager);
+            var xmlNodeList = XmlSignDoc.SelectNodes(transformPath, NamespaceManager);
 
             // The count spans every Transforms under every Reference, so one Reference with two
             // Transform children fails just as zero Transform elements do.

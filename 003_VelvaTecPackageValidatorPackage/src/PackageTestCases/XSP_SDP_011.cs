@@ -36,8 +36,8 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                 {
                     // The transform parses the element's OuterXml again from its UTF-8 bytes, so
                     // the digest covers that serialized text rather than the node in place.
-                    var oxmlB = new UTF8Encoding().GetBytes((nodeList[0].OuterXml));
-                    ms.Write(oxmlB, 0, oxmlB.Length);
+                    var outerXmlBytes = new UTF8Encoding().GetBytes(nodeList[0].OuterXml);
+                    ms.Write(outerXmlBytes, 0, outerXmlBytes.Length);
                 }
 
                 ms.Seek(0, SeekOrigin.Begin);
@@ -46,8 +46,8 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                 var output = xform.GetOutput(typeof(Stream));
                 // The canonical output stream is hashed and then Base64-encoded, so it can be
                 // compared as text with DigestValue.
-                var output1 = sha1.ComputeHash((Stream)output);
-                var computedHashValue = Convert.ToBase64String(output1, 0, output1.Length);
+                var hash = sha1.ComputeHash((Stream)output);
+                var computedHashValue = Convert.ToBase64String(hash, 0, hash.Length);
 
                 // The //DigestValue search takes the first DigestValue in document order from
                 // anywhere in the document.

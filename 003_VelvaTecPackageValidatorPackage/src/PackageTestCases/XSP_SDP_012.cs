@@ -21,12 +21,12 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!PreValidate()) return;
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
-            var transformAlgorithmNode = string.Format(
+            var transformAlgorithmPath = string.Format(
                 "/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:SignedInfo/{1}:Reference/{1}:Transforms/{1}:Transform/@Algorithm",
                 SplPfx,
                 DsigPfx);
 
-            var xmlNode = XmlSignDoc.SelectSingleNode(transformAlgorithmNode, NamespaceManager);
+            var xmlNode = XmlSignDoc.SelectSingleNode(transformAlgorithmPath, NamespaceManager);
 
             // Unlike the canonicalization method check, a missing Algorithm fails here just as a
             // different one does. Only the first Transform Algorithm found is compared.

@@ -38,8 +38,8 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
 
                 if (signatureNodeList != null)
                 {
-                    var oxmlB = new UTF8Encoding().GetBytes((signatureNodeList[0].OuterXml));
-                    ms.Write(oxmlB, 0, oxmlB.Length);
+                    var outerXmlBytes = new UTF8Encoding().GetBytes(signatureNodeList[0].OuterXml);
+                    ms.Write(outerXmlBytes, 0, outerXmlBytes.Length);
                 }
 
                 ms.Seek(0, SeekOrigin.Begin);
@@ -50,8 +50,8 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
                 // hashed directly.
                 var output = xform.GetOutput(typeof(Stream));
 
-                var output1 = sha1.ComputeHash((Stream)output);
-                var computedHashValue = Convert.ToBase64String(output1, 0, output1.Length);
+                var hash = sha1.ComputeHash((Stream)output);
+                var computedHashValue = Convert.ToBase64String(hash, 0, hash.Length);
 
 
                 var xmlNodeList = XmlSignDoc.SelectNodes(string.Format("//{0}:DigestValue", DsigPfx), NamespaceManager);

@@ -21,12 +21,12 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!PreValidate()) return;
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
-            var referenceDigestMethodNode = string.Format(
+            var referenceDigestMethodPath = string.Format(
                 "/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:SignedInfo/{1}:Reference/{1}:DigestMethod/@Algorithm",
                 SplPfx,
                 DsigPfx);
 
-            var xmlNode = XmlSignDoc.SelectSingleNode(referenceDigestMethodNode, NamespaceManager);
+            var xmlNode = XmlSignDoc.SelectSingleNode(referenceDigestMethodPath, NamespaceManager);
 
             // A missing value and a different value both fail, with an Output naming the expected
             // algorithm. The match is an exact string match, so a trailing space or a change of

@@ -19,11 +19,11 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!PreValidate()) return;
             TestCaseStatus = PackageTestCaseStatus.Pass;
             
-            var keyInfoNodeList = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:KeyInfo",
+            var keyInfoPath = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:KeyInfo",
                SplPfx,
                DsigPfx);
 
-            var xmlNodeList = XmlSignDoc.SelectNodes(keyInfoNodeList, NamespaceManager);
+            var xmlNodeList = XmlSignDoc.SelectNodes(keyInfoPath, NamespaceManager);
 
 
             // The count covers every Signature under signatures, so two Signatures with one

@@ -19,11 +19,11 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!PreValidate()) return;
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
-            var x509DataNodeList = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:KeyInfo/{1}:X509Data",
+            var x509DataPath = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:KeyInfo/{1}:X509Data",
                SplPfx,
                DsigPfx);
 
-            var xmlNodeList = XmlSignDoc.SelectNodes(x509DataNodeList, NamespaceManager);
+            var xmlNodeList = XmlSignDoc.SelectNodes(x509DataPath, NamespaceManager);
 
 
             // Zero fails, and so does more than one, whether they share a KeyInfo or come from

@@ -20,11 +20,11 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!PreValidate()) return;
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
-            var x509DataNodeList = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:KeyInfo/{1}:X509Data/{1}:X509Certificate",
+            var x509CertificatePath = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:KeyInfo/{1}:X509Data/{1}:X509Certificate",
                SplPfx,
                DsigPfx);
 
-            var xmlNodeList = XmlSignDoc.SelectNodes(x509DataNodeList, NamespaceManager);
+            var xmlNodeList = XmlSignDoc.SelectNodes(x509CertificatePath, NamespaceManager);
 
 
             // The count spans all X509Data elements, so several X509Certificate elements fail the

@@ -20,11 +20,11 @@ namespace VelvaTec.PackageValidator.Package.PackageTestCases
             if (!PreValidate()) return;
             TestCaseStatus = PackageTestCaseStatus.Pass;
 
-            var referenceObjectNodeList = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:Object",
+            var objectPath = string.Format("/{0}:signedPayload/{0}:signatures/{1}:Signature/{1}:Object",
                SplPfx,
                DsigPfx);
 
-            var xmlNodeList = XmlSignDoc.SelectNodes(referenceObjectNodeList, NamespaceManager);
+            var xmlNodeList = XmlSignDoc.SelectNodes(objectPath, NamespaceManager);
 
             // A missing or empty list returns with the case still at Pass; otherwise the method
             // falls through to Fail.
