@@ -63,9 +63,6 @@ namespace VelvaTec.PackageValidator.Package
 
             var summary = new SignFileSummary();
 
-            var certList = signFileXml.GetElementsByTagName("X509Certificate", dsig);
-            var signFileCert = first(certList);
-
             var eSignature = (XmlElement)signFileXml.GetElementsByTagName("eSignature", eSig)[0];
             if (eSignature != null)
             {
@@ -105,20 +102,20 @@ namespace VelvaTec.PackageValidator.Package
                 try
                 {
                     var certStr = first(signature.GetElementsByTagName("X509Certificate", dsig));
-                    var signFileCert2 = new X509Certificate2(Convert.FromBase64String(certStr));
-                    summary.Subject = signFileCert2.Subject;
-                    summary.Certificate = signFileCert2;
+                    var signFileCert = new X509Certificate2(Convert.FromBase64String(certStr));
+                    summary.Subject = signFileCert.Subject;
+                    summary.Certificate = signFileCert;
 
-                    var ext2 = GetExt(signFileCert2, SAN_OID);
-                    if (ext2 != null)
-                        foreach (var e in ext2)
+                    var sanExtensions = GetExt(signFileCert, SAN_OID);
+                    if (sanExtensions != null)
+                        foreach (var e in sanExtensions)
                             summary.SubjectAlternativeName = e.Format(false) + "\n";
 
-                    var ext = GetExt(signFileCert2, POLICIES_OID);
-                    if (ext != null)
+                    var policyExtensions = GetExt(signFileCert, POLICIES_OID);
+                    if (policyExtensions != null)
                     {
                         IList<string> policies = new List<string>();
-                        foreach (var e in ext)
+                        foreach (var e in policyExtensions)
                         {
                             var policy = e.Format(true);
                             policies.Add(policy);
@@ -127,12 +124,12 @@ namespace VelvaTec.PackageValidator.Package
                         summary.CertificatePolicies = policies;
                     }
 
-                    var validFromStr = signFileCert2.GetEffectiveDateString();
-                    var validToStr = signFileCert2.GetExpirationDateString();
+                    var validFromStr = signFileCert.GetEffectiveDateString();
+                    var validToStr = signFileCert.GetExpirationDateString();
 
                     DateTime.TryParse(validFromStr, out var fromDate);
                     summary.ValidFrom = fromDate;
-                    summary.IsNashCert = IsNashCertificate(signFileCert2);
+                    summary.IsNashCert = IsNashCertificate(signFileCert);
 
                     DateTime.TryParse(validToStr, out var toDate);
                     summary.ValidTo = toDate;
@@ -166,10 +163,9 @@ namespace VelvaTec.PackageValidator.Package
             {
                 using (var zip = ZipFile.Read(inputZipFile))
                 {
-                    var workingDir = workingDirectory;
                     var zipFiles = zip.Entries.Where(ze =>
                     {
-                        var filename = workingDir + @"\" + Path.GetFileName(ze.FileName);
+                        var filename = workingDirectory + @"\" + Path.GetFileName(ze.FileName);
                         return IsSignFileEntry(filename);
                     });
                     list = zipFiles
@@ -273,8 +269,8 @@ namespace VelvaTec.PackageValidator.Package
         public static bool CheckCertificateHasPolicy(X509Certificate2 certificate, string policyOid)
         {
             if (certificate == null) return false;
-            var c2 = new X509Certificate2Collection(certificate);
-            var result = c2.Find(X509FindType.FindByCertificatePolicy, policyOid, false);
+            var certificates = new X509Certificate2Collection(certificate);
+            var result = certificates.Find(X509FindType.FindByCertificatePolicy, policyOid, false);
             return result.Count == 1;
         }
 
